@@ -1,0 +1,52 @@
+using UnityEngine;
+
+/// <summary>
+/// Beetle with base hp 20 and move animation "mv_01".
+/// </summary>
+public class EnemyBeetler : Enemy
+{
+	protected int _baseHp = 20;
+
+	protected override void Start()
+	{
+		base.Start();
+	}
+	
+	public override void SetEnemy(GameCommon.eEnemyVar enemy, bool isBoss, int wave, int gold, int cash, int medal, int lane)
+	{
+		// A variant not listed here leaves _skinname empty, so Start never runs the FSM.
+		switch(enemy)
+		{
+		case GameCommon.eEnemyVar.var0:
+			_skinname = "b_beetle";
+			_moveSpeed = 0.05f;
+			break;
+		case GameCommon.eEnemyVar.us:
+			_skinname = "b_beetle_us";
+			_moveSpeed = 0.06f;
+			break;
+		case GameCommon.eEnemyVar.mx:
+			_skinname = "b_beetle_mx";
+			_moveSpeed = 0.07f;
+			break;
+		case GameCommon.eEnemyVar.uk:
+			_skinname = "b_beetle_uk";
+			_moveSpeed = 0.05f;
+			break;
+		case GameCommon.eEnemyVar.fr:
+			_skinname = "b_beetle_fr";
+			_moveSpeed = 0.06f;
+			break;
+		case GameCommon.eEnemyVar.eg:
+			_skinname = "b_beetle_eg";
+			_moveSpeed = 0.07f;
+			break;
+		}
+	
+		_rscAniMove = "mv_01";
+		_enemyType = GameCommon.eEnemyType.beetler;
+		// Resets to the base before base.SetEnemy scales it, so the scaling does not compound.
+		_maxHp = _baseHp;
+		base.SetEnemy(enemy, isBoss, wave, gold, cash, medal, lane);
+	}
+}
