@@ -131,7 +131,7 @@ public class Aforce : Hero
 
 	public override void OnChangedHero (bool isKeepAni = false)
 	{
-        int rank = _heroData.Rank;
+        int rank = (int)_heroData.Rank;
 
 		_rscAniReady = "rd_01";
 		_rscAniAttack = "atk_m_01";

@@ -98,7 +98,7 @@ public class ControlManager : MonoBehaviour
 
 		// Slots follow eToken order cash, medal, gold; a missing child leaves its slot null and
 		// RefreshTokens would throw.
-		_cellToken = new UILabel[(int)GameCommon.eToken.cnt];
+		_cellToken = new UILabel[(int)GameCommon.eToken.cnt_hud];
 		
 		Transform[] trChilds 
 			= base.gameObject.GetComponentsInChildren<Transform>();

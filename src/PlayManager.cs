@@ -699,7 +699,7 @@ public class PlayManager : MonoBehaviour
 
         Vector3 posMinion = _prefabMinion.transform.position;
 
-        _posHero = new Vector3[(int)GameCommon.eHero.max];
+        _posHero = new Vector3[(int)GameCommon.eHero.cnt];
         _posHero[(int)GameCommon.eHero.aforce] = _prefabAforce.transform.position;
         _posHero[(int)GameCommon.eHero.minion_0] = _prefabMinion.transform.position;
         _posHero[(int)GameCommon.eHero.minion_1] = _prefabMinion.transform.position;

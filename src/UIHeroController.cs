@@ -1,7 +1,7 @@
 using UnityEngine;
-using GameCommon;
-using GameStruct;
-using DataStruct;
+using static GameCommon;
+using static GameStruct;
+using static DataStruct;
 
 public class UIHeroController : MonoBehaviour
 {
@@ -74,23 +74,23 @@ public class UIHeroController : MonoBehaviour
         // 기본 스프라이트의 크기(해상도별 유동적)
         UIHeroRect = m_prefabUIHero.GetComponent<RectTransform>();
         
-        _isRunFxRankReady  = new bool[(int)eHero.count];
-        _trFxLevelUpgrade  = new Transform[(int)eHero.count];
-        _trFxRankUpgrade   = new Transform[(int)eHero.count];
-        _trTooltip         = new Transform[(int)eHero.count];
-        _taTooltip         = new TweenAlpha[(int)eHero.count];
-        _tpTooltip         = new TweenPosition[(int)eHero.count];
-        _stateTooltip      = new eTooltip[(int)eHero.count];
-        _crtTooltip        = new System.Collections.IEnumerator[(int)eHero.count];
+        _isRunFxRankReady  = new bool[(int)eHero.cnt];
+        _trFxLevelUpgrade  = new Transform[(int)eHero.cnt];
+        _trFxRankUpgrade   = new Transform[(int)eHero.cnt];
+        _trTooltip         = new Transform[(int)eHero.cnt];
+        _taTooltip         = new TweenAlpha[(int)eHero.cnt];
+        _tpTooltip         = new TweenPosition[(int)eHero.cnt];
+        _stateTooltip      = new eTooltip[(int)eHero.cnt];
+        _crtTooltip        = new System.Collections.IEnumerator[(int)eHero.cnt];
 
-        _fxRank = new GameObject[(int)eHero.count];
-        _lblRankTimer  = new UILabel[(int)eHero.count];
-        _rankTimer     = new float[(int)eHero.count];
-        _fxRankPos     = new Vector3[(int)eHero.count];
+        _fxRank = new GameObject[(int)eHero.cnt];
+        _lblRankTimer  = new UILabel[(int)eHero.cnt];
+        _rankTimer     = new float[(int)eHero.cnt];
+        _fxRankPos     = new Vector3[(int)eHero.cnt];
 
-        _cellHero = new GameObject[(int)eHero.count];
+        _cellHero = new GameObject[(int)eHero.cnt];
 
-        for (int i = 0; i < (int)eHero.count; ++i)
+        for (int i = 0; i < (int)eHero.cnt; ++i)
         {
             _cellHero[i] = Instantiate(m_prefabUIHero, m_prefabUIHero.transform.localPosition, Quaternion.identity) as GameObject;
             _cellHero[i].transform.SetParent(_gridHero.transform, false);
@@ -207,7 +207,7 @@ public class UIHeroController : MonoBehaviour
         // When every hero is owned the list shows only owned rows; otherwise one extra row is
         // added for the next locked hero. For example, with 3 of 5 heroes owned, len is 4 and row
         // 3 is the unlock row.
-        bool isFullHero = LocalUser.Instance.Heroes.Count < (int)eHero.count ? false : true;
+        bool isFullHero = LocalUser.Instance.Heroes.Count < (int)eHero.cnt ? false : true;
         int len = isFullHero ? LocalUser.Instance.Heroes.Count : LocalUser.Instance.Heroes.Count + 1;
 
         for (int i = 0; i < len; i ++)
@@ -449,7 +449,7 @@ public class UIHeroController : MonoBehaviour
     // 랭크 하락
     private void DegradeRank(eHero index)
     {
-        if ((int)index >= (int)eHero.count) { return; }
+        if ((int)index >= (int)eHero.cnt) { return; }
 
         HeroData data = LocalUser.GetHero(index);
         eHeroRank prevRank = data.Rank;
@@ -601,7 +601,7 @@ public class UIHeroController : MonoBehaviour
         eHero idxHero = eHero.none;
         // The unlock tooltip applies only to the first locked hero, whose index equals the owned
         // count. With every hero owned, idxHero stays none and this part is skipped.
-        if (LocalUser.Instance.Heroes.Count < (int)eHero.count)
+        if (LocalUser.Instance.Heroes.Count < (int)eHero.cnt)
         {
             idxHero = (eHero)LocalUser.Instance.Heroes.Count;
         }

@@ -1,0 +1,120 @@
+// The start: plays Unity's part for this game. It builds scene 0, runs fixed frames and reads one
+// command a line from standard input (wait, tap, press, release, back, pause, resume, show, quit).
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using UnityEngine;
+
+public static class Program
+{
+	public static int Main(string[] args)
+	{
+		for (int i = 0; i < args.Length; ++i)
+		{
+			if (args[i] == "--prefs" && i + 1 < args.Length) PlayerPrefs.FilePath = args[++i];
+			else if (args[i] == "--signin" && i + 1 < args.Length) GooglePlayGames.PlayGamesPlatform.RefuseSignIn = args[++i] == "fail";
+		}
+		Engine.SceneBuilder = Scenes.Build;
+		Engine.LoadScene(0);
+
+		string line;
+		while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)
+		{
+			line = line.Trim();
+			if (line.Length == 0 || line.StartsWith("#")) continue;
+			Console.WriteLine("> " + line);
+			string[] parts = line.Split(new[] { ' ' }, 2);
+			string arg = parts.Length > 1 ? parts[1].Trim() : "";
+			switch (parts[0])
+			{
+				case "wait": Wait(float.Parse(arg, CultureInfo.InvariantCulture)); break;
+				case "tap": Touch(arg, "OnClick", null); break;
+				case "press": Touch(arg, "OnPress", true); break;
+				case "release": Touch(arg, "OnPress", false); break;
+				case "back": Input.PressBack(); Engine.Frame(); break;
+				case "pause": Engine.Broadcast("OnApplicationPause", true); Engine.Frame(); break;
+				case "resume": Engine.Broadcast("OnApplicationPause", false); Engine.Frame(); break;
+				case "show": Show(); break;
+				case "quit": Engine.QuitRequested = true; break;
+				default: Console.WriteLine("unknown command: " + parts[0]); break;
+			}
+		}
+		PlayerPrefs.Save();
+		return 0;
+	}
+
+	static void Wait(float seconds)
+	{
+		int frames = (int)Math.Round(seconds / Engine.FrameTime);
+		for (int i = 0; i < frames && !Engine.QuitRequested; ++i) Engine.Frame();
+		PrintSounds();
+	}
+
+	static void PrintSounds()
+	{
+		if (AudioSource.OneShots.Count == 0) return;
+		Console.WriteLine("sounds: " + string.Join(", ", AudioSource.OneShots.Select(kv => kv.Key + " x" + kv.Value)));
+		AudioSource.OneShots.Clear();
+	}
+
+	/// <summary>A path from a scene root down; "Name#2" is the second child of that name.</summary>
+	static GameObject Find(string path)
+	{
+		IEnumerable<Transform> level = Engine.Roots().Select(go => go.transform);
+		Transform found = null;
+		foreach (string part in path.Split('/'))
+		{
+			string name = part;
+			int nth = 1;
+			int hash = part.LastIndexOf('#');
+			if (hash > 0 && int.TryParse(part.Substring(hash + 1), out nth)) name = part.Substring(0, hash);
+			else nth = 1;
+			found = level.Where(t => t.name == name).Skip(nth - 1).FirstOrDefault();
+			if (found == null) return null;
+			level = found.Cast<Transform>();
+		}
+		return found == null ? null : found.gameObject;
+	}
+
+	static void Touch(string path, string message, object arg)
+	{
+		GameObject go = Find(path);
+		UIButton button = go == null ? null : go.GetComponent<UIButton>();
+		if (go == null) Console.WriteLine("no object " + path);
+		else if (!go.activeInHierarchy) Console.WriteLine("refused: " + path + " is inactive");
+		else if (button != null && !button.isEnabled) Console.WriteLine("refused: " + path + " is disabled");
+		else if (arg == null) Engine.Send(go, message);
+		else Engine.Send(go, message, arg);
+		Engine.Frame();
+	}
+
+	/// <summary>Every active label's text and sprite's name under the UI root, by path, and the background.</summary>
+	static void Show()
+	{
+		GameObject bg = GameObject.Find("env_bg");
+		if (bg != null) Console.WriteLine("background: " + bg.GetComponent<SpriteRenderer>().sprite.name);
+		foreach (GameObject root in Engine.Roots())
+			if (root.name == "UI Root" && root.activeInHierarchy) ShowTree(root.transform, root.name);
+	}
+
+	static void ShowTree(Transform t, string path)
+	{
+		UILabel label = t.GetComponent<UILabel>();
+		UISprite sprite = t.GetComponent<UISprite>();
+		UIButton button = t.GetComponent<UIButton>();
+		List<string> parts = new List<string>();
+		if (sprite != null && sprite.enabled) parts.Add("[" + sprite.spriteName + (sprite.fillAmount < 1f ? string.Format(CultureInfo.InvariantCulture, " {0:0.00}", sprite.fillAmount) : "") + "]");
+		if (label != null && label.enabled) parts.Add("\"" + label.text + "\"");
+		if (button != null && !button.isEnabled) parts.Add("(disabled)");
+		if (parts.Count > 0) Console.WriteLine(path + " " + string.Join(" ", parts));
+		Dictionary<string, int> seen = new Dictionary<string, int>();
+		foreach (Transform child in t)
+		{
+			int n;
+			seen.TryGetValue(child.name, out n);
+			seen[child.name] = ++n;
+			if (child.gameObject.activeSelf) ShowTree(child, path + "/" + child.name + (n > 1 ? "#" + n : ""));
+		}
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class UpgradeLevel : MonoBehaviour
+{
+	public void CallbackUpgradeLevel(GameObject obj, UIButton btn)
+	{
+	}
+}
