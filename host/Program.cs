@@ -83,7 +83,7 @@ public static class Program
 		UIButton button = go == null ? null : go.GetComponent<UIButton>();
 		if (go == null) Console.WriteLine("no object " + path);
 		else if (!go.activeInHierarchy) Console.WriteLine("refused: " + path + " is inactive");
-		else if (button != null && !button.isEnabled) Console.WriteLine("refused: " + path + " is disabled");
+		else if (button != null && !button.isEnabled && !false.Equals(arg)) Console.WriteLine("refused: " + path + " is disabled");
 		else if (arg == null) Engine.Send(go, message);
 		else Engine.Send(go, message, arg);
 		Engine.Frame();
@@ -107,6 +107,7 @@ public static class Program
 		if (sprite != null && sprite.enabled) parts.Add("[" + sprite.spriteName + (sprite.fillAmount < 1f ? string.Format(CultureInfo.InvariantCulture, " {0:0.00}", sprite.fillAmount) : "") + "]");
 		if (label != null && label.enabled) parts.Add("\"" + label.text + "\"");
 		if (button != null && !button.isEnabled) parts.Add("(disabled)");
+		else if (button != null && button.state == UIButtonColor.State.Disabled) parts.Add("(grey)");
 		if (parts.Count > 0) Console.WriteLine(path + " " + string.Join(" ", parts));
 		Dictionary<string, int> seen = new Dictionary<string, int>();
 		foreach (Transform child in t)

@@ -157,10 +157,10 @@ public static class Scenes
 	{
 		GameObject control = Obj("ControlManager", root);
 		Add<ControlManager>(control);
-		GameObject token = Obj("Token", control);
+		GameObject token = Obj("Token", control, -0.4f, 0.9f);
 		foreach (string name in new[] { "Cash", "Medal", "Gold" })
 		{
-			GameObject cell = Sprite(name, token, "bg_token");
+			GameObject cell = Sprite(name, token, "bg_token", token.transform.childCount * 0.2f, 0f);
 			Tween<TweenScale>(Label("Val", cell), 0.2f);
 			Tween<TweenScale>(Sprite("Icon", cell, "icon_" + name.ToLower()), 0.2f);
 			if (name == "Cash") Add<TokenCash>(cell);
@@ -173,6 +173,7 @@ public static class Scenes
 		Tween<TweenPosition>(Label("Label", broadcast, "", ""), 0.5f);
 	}
 
+	/// <summary>The HUD in world units, as the UI root's scale gives it: the screen spans about -0.56..0.56 by -1..1.</summary>
 	static void BuildHud(GameObject root)
 	{
 		GameObject hud = Obj("HudController", root);
@@ -185,11 +186,11 @@ public static class Scenes
 			Tween<TweenScale>(val, 0.3f);
 			Tween<TweenAlpha>(val, 1f, listener, "OnFinish");
 		}
-		GameObject btnAdventure = Button("BtnAdventure", hud, "btn_purple", hudCtrl, "CallbackBtnAdventure", 300f, 500f);
+		GameObject btnAdventure = Button("BtnAdventure", hud, "btn_purple", hudCtrl, "CallbackBtnAdventure", 0.4f, 0.8f);
 		Tween<TweenScale>(btnAdventure, 0.2f);
 		Add<BtnAdventure>(btnAdventure);
-		Button("BtnMenu", hud, "btn_purple", hudCtrl, "CallbackBtnMenu", 300f, 600f);
-		Add<UISpriteAnimation>(Button("RewardBox", hud, "icon_box", hudCtrl, "CallbackRewardBox", 300f, 400f));
+		Button("BtnMenu", hud, "btn_purple", hudCtrl, "CallbackBtnMenu", 0.45f, 0.9f);
+		Add<UISpriteAnimation>(Button("RewardBox", hud, "icon_box", hudCtrl, "CallbackRewardBox", 0.3f, 0.6f));
 
 		GameObject sign = Sprite("Sign", hud, "bg_sign");
 		HudSign hudSign = Add<HudSign>(sign);

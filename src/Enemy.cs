@@ -177,6 +177,7 @@ public class Enemy : Unit
 		if(idx.Equals(Fx.eFx.enemyDie)) {
 			float af = invokeSfx - invokeVfx;
 			waitPeriod = new WaitForSeconds(invokeSfx - invokeVfx);
+			yield return waitPeriod;
 			LocalUser.gSoundMgr.PlaySfx(SoundManager.eSfx.die);
 		}
 	}

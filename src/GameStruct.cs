@@ -53,7 +53,7 @@ public class GameStruct : MonoBehaviour
             if (type == GameCommon.eHeroType.aforce) {
                 ret = _base_damage_aforce + (tmp * _add_val_damage_aforce);
             } else if (type == GameCommon.eHeroType.minion) {
-                ret = _base_damage_aforce + (tmp * _add_val_damage_aforce);
+                ret = _base_damage__minion + (tmp * _add_val_damage__minion);
             }
             return ret;
         }

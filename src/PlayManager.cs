@@ -450,8 +450,8 @@ public class PlayManager : MonoBehaviour
                 case 871:
                     quest = "Stage870";
                     break;
-                // _wave is capped at 900 above, so this case cannot match.
-                case 901:
+                // Clearing wave 900 comes back capped at 900 with maxWaveAchieved set.
+                case 900:
                     if (maxWaveAchieved == true)
                     {
                         quest = "Stage900";
@@ -905,8 +905,8 @@ public class PlayManager : MonoBehaviour
         if (isBoss)
         {
             // Next(0, 100) gives 0 to 99. A boss drops cash when the roll is 91 to 99, a 9%
-            // chance, paying 1 or 2, with 40 to 79 gold. A normal enemy needs a roll above 99,
-            // which cannot happen, so it never drops cash and gives 1 to 7 gold.
+            // chance, paying 1 or 2, with 40 to 79 gold. A normal enemy drops 1 cash on a roll of
+            // 99, a 1% chance, and gives 1 to 7 gold.
             if (chance > 90)
             {
                 cash = rnd_2.Next(1, 3);
@@ -916,7 +916,7 @@ public class PlayManager : MonoBehaviour
         }
         else
         {
-            if (chance > 99)
+            if (chance > 98)
             {
                 cash = 1;
             }
@@ -927,6 +927,7 @@ public class PlayManager : MonoBehaviour
 
     public void OnChangedHeroStat(GameCommon.eHero index)
     {
+        _objHeroes[index].GetComponent<Hero>().OnChangedHeroStat();
         Singleton<LocalUser>.Instance.SaveHeroLevel();
         Singleton<LocalUser>.Instance.SaveHeroHonor();
     }

@@ -73,7 +73,7 @@ public class SoundManager : MonoBehaviour {
 		
 		_sfx[(int)eSfx.hit_0] 	 = (AudioClip)Resources.Load("_Audio/hit_0");
 		_sfx[(int)eSfx.hit_1] 	 = (AudioClip)Resources.Load("_Audio/hit_1");
-		_sfx[(int)eSfx.hit_2] 	 = (AudioClip)Resources.Load("_Audio/hit_1");
+		_sfx[(int)eSfx.hit_2] 	 = (AudioClip)Resources.Load("_Audio/hit_2");
 		_sfx[(int)eSfx.hit_3] 	 = (AudioClip)Resources.Load("_Audio/hit_3");
 		
 		_sfx[(int)eSfx.bleed] 	 = (AudioClip)Resources.Load("_Audio/bleed");
