@@ -89,11 +89,16 @@ public static class Program
 		Engine.Frame();
 	}
 
-	/// <summary>Every active label's text and sprite's name under the UI root, by path, and the background.</summary>
+	/// <summary>
+	/// Every active label's text and sprite's name under the UI root, by path, the background and the
+	/// looping effects that run.
+	/// </summary>
 	static void Show()
 	{
 		GameObject bg = GameObject.Find("env_bg");
 		if (bg != null) Console.WriteLine("background: " + bg.GetComponent<SpriteRenderer>().sprite.name);
+		List<string> loops = Engine.Objects().Where(go => go.activeInHierarchy && go.GetComponent<SeventyOneSquared.PDUnity>() is SeventyOneSquared.PDUnity fx && fx.Running && fx.AutoLoop).Select(go => go.name).ToList();
+		if (loops.Count > 0) Console.WriteLine("effects: " + string.Join(", ", loops));
 		foreach (GameObject root in Engine.Roots())
 			if (root.name == "UI Root" && root.activeInHierarchy) ShowTree(root.transform, root.name);
 	}

@@ -103,7 +103,9 @@ public static class Scenes
 		Add<AdManager>(Obj("AdManager", null));
 		Add<UIAdController>(Obj("UIAdController", null));
 
+		// NGUI's root scales 1280 pixels of height to 2 world units.
 		GameObject root = Obj("UI Root", null);
+		root.transform.localScale = new Vector3(2f / 1280f, 2f / 1280f, 1f);
 		Add<CameraShake>(Obj("UICamera", root));
 		BuildTokens(root);
 		BuildHud(root);
@@ -157,10 +159,10 @@ public static class Scenes
 	{
 		GameObject control = Obj("ControlManager", root);
 		Add<ControlManager>(control);
-		GameObject token = Obj("Token", control, -0.4f, 0.9f);
+		GameObject token = Obj("Token", control, -300f, 600f);
 		foreach (string name in new[] { "Cash", "Medal", "Gold" })
 		{
-			GameObject cell = Sprite(name, token, "bg_token", token.transform.childCount * 0.2f, 0f);
+			GameObject cell = Sprite(name, token, "bg_token", token.transform.childCount * 150f, 0f);
 			Tween<TweenScale>(Label("Val", cell), 0.2f);
 			Tween<TweenScale>(Sprite("Icon", cell, "icon_" + name.ToLower()), 0.2f);
 			if (name == "Cash") Add<TokenCash>(cell);
@@ -173,7 +175,6 @@ public static class Scenes
 		Tween<TweenPosition>(Label("Label", broadcast, "", ""), 0.5f);
 	}
 
-	/// <summary>The HUD in world units, as the UI root's scale gives it: the screen spans about -0.56..0.56 by -1..1.</summary>
 	static void BuildHud(GameObject root)
 	{
 		GameObject hud = Obj("HudController", root);
@@ -186,11 +187,11 @@ public static class Scenes
 			Tween<TweenScale>(val, 0.3f);
 			Tween<TweenAlpha>(val, 1f, listener, "OnFinish");
 		}
-		GameObject btnAdventure = Button("BtnAdventure", hud, "btn_purple", hudCtrl, "CallbackBtnAdventure", 0.4f, 0.8f);
+		GameObject btnAdventure = Button("BtnAdventure", hud, "btn_purple", hudCtrl, "CallbackBtnAdventure", 300f, 500f);
 		Tween<TweenScale>(btnAdventure, 0.2f);
 		Add<BtnAdventure>(btnAdventure);
-		Button("BtnMenu", hud, "btn_purple", hudCtrl, "CallbackBtnMenu", 0.45f, 0.9f);
-		Add<UISpriteAnimation>(Button("RewardBox", hud, "icon_box", hudCtrl, "CallbackRewardBox", 0.3f, 0.6f));
+		Button("BtnMenu", hud, "btn_purple", hudCtrl, "CallbackBtnMenu", 300f, 580f);
+		Add<UISpriteAnimation>(Button("RewardBox", hud, "icon_box", hudCtrl, "CallbackRewardBox", 250f, 400f));
 
 		GameObject sign = Sprite("Sign", hud, "bg_sign");
 		HudSign hudSign = Add<HudSign>(sign);
@@ -293,7 +294,7 @@ public static class Scenes
 	{
 		GameObject list = Obj("UIHeroController", root);
 		Add<UIHeroController>(list);
-		GameObject row = Obj("UIHero", Obj("GridUIHero", list), 0f, -300f);
+		GameObject row = Obj("UIHero", Obj("GridUIHero", list), 0f, -250f);
 		((RectTransform)row.transform).rect = new Rect(0f, 0f, 700f, 100f);
 		Add<UIHero>(row);
 

@@ -1,5 +1,5 @@
 // Stand-in for the Spine runtime (Spine, Spine.Unity): a skeleton that takes skins and an animation state
-// whose track raises Complete each time its animation reaches its end (1 s over its timeScale).
+// whose track raises Complete each time its animation reaches its end (1.5 s over its timeScale).
 using UnityEngine;
 
 namespace Spine
@@ -22,6 +22,9 @@ namespace Spine
 
 	public class AnimationState
 	{
+		/// <summary>Every animation's nominal length in seconds.</summary>
+		const float Length = 1.5f;
+
 		public delegate void CompleteDelegate(AnimationState state, int trackIndex, int loopCount);
 
 		public event CompleteDelegate Complete;
@@ -39,8 +42,8 @@ namespace Spine
 			TrackEntry entry = current;
 			if (entry == null || (!entry.loop && entry.loops > 0)) return;
 			entry.time += delta * entry.timeScale;
-			if (entry.time < 1f) return;
-			entry.time -= 1f;
+			if (entry.time < Length) return;
+			entry.time -= Length;
 			entry.loops++;
 			if (Complete != null) Complete(this, 0, entry.loops);
 		}

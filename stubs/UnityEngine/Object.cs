@@ -228,10 +228,20 @@ namespace UnityEngine
 
 		public int childCount { get { return _children.Count; } }
 
+		/// <summary>The world position: the parent's position plus localPosition in the parent's scale.</summary>
 		public Vector3 position
 		{
-			get { return _parent == null ? localPosition : _parent.position + localPosition; }
-			set { localPosition = _parent == null ? value : value - _parent.position; }
+			get { return _parent == null ? localPosition : _parent.position + Vector3.Scale(localPosition, _parent.lossyScale); }
+			set
+			{
+				if (_parent == null)
+				{
+					localPosition = value;
+					return;
+				}
+				Vector3 d = value - _parent.position, s = _parent.lossyScale;
+				localPosition = new Vector3(s.x == 0f ? 0f : d.x / s.x, s.y == 0f ? 0f : d.y / s.y, s.z == 0f ? 0f : d.z / s.z);
+			}
 		}
 
 		public void SetParent(Transform p, bool worldPositionStays = true)
@@ -252,7 +262,8 @@ namespace UnityEngine
 			return null;
 		}
 
-		public void Translate(float x, float y, float z) { localPosition = localPosition + new Vector3(x, y, z); }
+		/// <summary>Moves by world units, as Unity does for an unrotated object.</summary>
+		public void Translate(float x, float y, float z) { position = position + new Vector3(x, y, z); }
 
 		public IEnumerator GetEnumerator() { return _children.ToList().GetEnumerator(); }
 
