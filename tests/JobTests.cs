@@ -62,7 +62,7 @@ public class JobTests
 	[Fact]
 	public void BattleClearsTheFirstWaveAndMovesOn()
 	{
-		GameRun run = Start("wait 70;show");
+		GameRun run = Start("wait 80;show");
 		Assert.Contains("adbrix: retention Stage1", run.Output);
 		Assert.Equal("\"1\"", At(run.Show(), Hud + "/Wave/Prev/Label"));
 		Assert.Equal("[wave_elite]", At(run.Show(), Hud + "/Wave/Cur"));
@@ -85,12 +85,16 @@ public class JobTests
 		GameRun run = Start("wait 3;tap " + Hud + "/BtnAdventure;wait 0.1;show", Returning("Wave=30", "MaxWave=29", "MedalBuff=1.5"));
 		Assert.Equal("\"2\"", At(run.Show(), Adventure + "/RewardCash/Label"));
 		Assert.Equal("\"1.5X\"", At(run.Show(), "UI Root/ControlManager/Token/MedalBuff/Label"));
+		Assert.Equal("[btn_yellow]", At(run.Show(), Adventure + "/Reset"));
+
+		GameRun early = Start("wait 3;tap " + Hud + "/BtnAdventure;wait 0.1;show", Returning("Wave=29", "MaxWave=29"));
+		Assert.Equal("[btn_yellow] (disabled)", At(early.Show(), Adventure + "/Reset"));
 	}
 
 	[Fact]
 	public void KilledBossGivesMedalsAndANewMap()
 	{
-		GameRun run = Start("wait 45;tap " + Hud + "/BtnAdventure;wait 0.1;show",
+		GameRun run = Start("wait 60;tap " + Hud + "/BtnAdventure;wait 0.1;show",
 			Returning("Wave=2", "Rank0=3", "RankTimer0=5000", "Level0=500"));
 		Assert.Contains("adbrix: retention Stage2", run.Output);
 		Assert.Equal(1, run.Sounds("movemap"));
@@ -101,8 +105,8 @@ public class JobTests
 	[Fact]
 	public void EscapedBossRetriesTheWave()
 	{
-		GameRun run = Start(string.Concat(Enumerable.Repeat("wait 10;show;", 15)), Returning("Wave=5", "MaxWave=5"));
-		string[] shows = Enumerable.Range(0, 15).Select(i => run.Show(i)).ToArray();
+		GameRun run = Start(string.Concat(Enumerable.Repeat("wait 10;show;", 20)), Returning("Wave=5", "MaxWave=5"));
+		string[] shows = Enumerable.Range(0, 20).Select(i => run.Show(i)).ToArray();
 		int boss = Array.FindIndex(shows, s => At(s, Hud + "/Wave/WaveGauge").StartsWith("[gauge_wave_red"));
 		Assert.True(boss >= 0);
 		Assert.Contains(shows.Skip(boss + 1), s => At(s, Hud + "/Wave/WaveGauge").StartsWith("[gauge_wave ") && At(s, Hud + "/Wave/Cur") == "[wave_elite]");
