@@ -16,7 +16,7 @@ public class UISprite : MonoBehaviour
 
 public class UIButtonColor : MonoBehaviour
 {
-	public enum State { Normal, Hover, Pressed, Disabled }
+	public enum State { Normal, Pressed, Disabled }
 
 	public State state;
 

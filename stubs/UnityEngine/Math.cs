@@ -25,8 +25,6 @@ namespace UnityEngine
 
 		public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
 
-		public static Vector3 zero { get { return new Vector3(0f, 0f, 0f); } }
-
 		public static Vector3 one { get { return new Vector3(1f, 1f, 1f); } }
 
 		public float sqrMagnitude { get { return x * x + y * y + z * z; } }
@@ -47,8 +45,6 @@ namespace UnityEngine
 		public override bool Equals(object o) { return o is Vector3 v && this == v; }
 
 		public override int GetHashCode() { return x.GetHashCode() ^ y.GetHashCode() ^ z.GetHashCode(); }
-
-		public override string ToString() { return string.Format("({0:F2}, {1:F2}, {2:F2})", x, y, z); }
 	}
 
 	public struct Quaternion

@@ -265,7 +265,7 @@ namespace UnityEngine
 		/// <summary>Moves by world units, as Unity does for an unrotated object.</summary>
 		public void Translate(float x, float y, float z) { position = position + new Vector3(x, y, z); }
 
-		public IEnumerator GetEnumerator() { return _children.ToList().GetEnumerator(); }
+		public IEnumerator GetEnumerator() { return new List<Transform>(_children).GetEnumerator(); }
 
 		internal Vector3 lossyScale
 		{
@@ -281,10 +281,5 @@ namespace UnityEngine
 	public class RectTransform : Transform
 	{
 		public Rect rect;
-	}
-
-	static class ListExtensions
-	{
-		public static List<T> ToList<T>(this List<T> list) { return new List<T>(list); }
 	}
 }

@@ -189,7 +189,7 @@ namespace UnityEngine
 		}
 	}
 
-	public enum SystemLanguage { English, Korean, Unknown }
+	public enum SystemLanguage { English, Korean }
 
 	public static class Application
 	{
@@ -240,18 +240,14 @@ namespace UnityEngine
 		public static string deviceModel { get { return "Desktop"; } }
 	}
 
-	public class YieldInstruction
-	{
-	}
-
-	public class WaitForSeconds : YieldInstruction
+	public class WaitForSeconds
 	{
 		public readonly float seconds;
 
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
 
-	public class WaitForFixedUpdate : YieldInstruction
+	public class WaitForFixedUpdate
 	{
 	}
 }
