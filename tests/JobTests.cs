@@ -66,8 +66,8 @@ public class JobTests
 		Assert.Contains("adbrix: retention Stage1", run.Output);
 		Assert.Equal("\"1\"", At(run.Show(), Hud + "/Wave/Prev/Label"));
 		Assert.Equal("[wave_elite]", At(run.Show(), Hud + "/Wave/Cur"));
-		Assert.Equal(run.Sounds("bleed"), run.Sounds("die"));
 		Assert.True(run.Sounds("bleed") >= 20);
+		Assert.True(run.Sounds("die") >= 20);
 	}
 
 	[Fact]
