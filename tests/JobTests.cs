@@ -233,7 +233,8 @@ public class JobTests
 	[Fact]
 	public void RewardBoxDropsAndTheVideoPaysCash()
 	{
-		GameRun run = Start("wait 200;show;tap " + Hud + "/RewardBox;wait 0.1;show;tap " + Alarm + "/BtnNo;show;tap " + Hud + "/RewardBox;wait 0.1;tap " + Alarm + "/BtnYes;wait 0.1;show");
+		GameRun run = Start("wait 200;show;tap " + Hud + "/RewardBox;wait 0.1;show;tap " + Alarm + "/BtnNo;show;tap " + Hud + "/RewardBox;wait 0.1;tap " + Alarm + "/BtnYes;wait 0.1;show",
+			Returning("Rank0=3", "RankTimer0=5000", "Level0=500"));
 		Assert.Equal("[icon_box]", At(run.Show(0), Hud + "/RewardBox"));
 		Assert.Equal("\"20\"", At(run.Show(1), Alarm + "/Reward/Label"));
 		Assert.Equal("[icon_box]", At(run.Show(2), Hud + "/RewardBox"));
