@@ -29,7 +29,7 @@ public static class Program
 			switch (parts[0])
 			{
 				case "wait": Wait(float.Parse(arg, CultureInfo.InvariantCulture)); break;
-				case "tap": Touch(arg, "OnClick", null); break;
+				case "tap": Touch(arg, "OnClick"); break;
 				case "press": Touch(arg, "OnPress", true); break;
 				case "release": Touch(arg, "OnPress", false); break;
 				case "back": Input.PressBack(); Engine.Frame(); break;
@@ -77,15 +77,16 @@ public static class Program
 		return found == null ? null : found.gameObject;
 	}
 
-	static void Touch(string path, string message, object arg)
+	/// <summary>A touch on an object; a disabled button refuses it, but a press already on it is still released.</summary>
+	static void Touch(string path, string message, params object[] args)
 	{
 		GameObject go = Find(path);
 		UIButton button = go == null ? null : go.GetComponent<UIButton>();
+		bool release = args.Length > 0 && false.Equals(args[0]);
 		if (go == null) Console.WriteLine("no object " + path);
 		else if (!go.activeInHierarchy) Console.WriteLine("refused: " + path + " is inactive");
-		else if (button != null && !button.isEnabled && !false.Equals(arg)) Console.WriteLine("refused: " + path + " is disabled");
-		else if (arg == null) Engine.Send(go, message);
-		else Engine.Send(go, message, arg);
+		else if (button != null && !button.isEnabled && !release) Console.WriteLine("refused: " + path + " is disabled");
+		else Engine.Send(go, message, args);
 		Engine.Frame();
 	}
 

@@ -45,8 +45,7 @@ namespace UnityEngine
 		public static void Destroy(Object obj, float t = 0f)
 		{
 			GameObject go = obj as GameObject;
-			if (go == null && obj is Component) go = ((Component)obj).gameObject;
-			if (go != null) Engine.ScheduleDestroy(go, t);
+			if (!ReferenceEquals(go, null)) Engine.ScheduleDestroy(go, t);
 		}
 
 		public static Object FindObjectOfType(Type type)
@@ -100,7 +99,7 @@ namespace UnityEngine
 			T c = (T)Activator.CreateInstance(typeof(T), true);
 			c.gameObject = this;
 			_components.Add(c);
-			if (activeInHierarchy && !Engine.Loading) Engine.Activate(this);
+			if (!Engine.Loading) Engine.Wake(c);
 			return c;
 		}
 
