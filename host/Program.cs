@@ -77,7 +77,10 @@ public static class Program
 		return found == null ? null : found.gameObject;
 	}
 
-	/// <summary>A touch on an object; a disabled button refuses it, but a press already on it is still released.</summary>
+	/// <summary>
+	/// A touch on an object; a disabled button refuses it, but a press already on it is still released.
+	/// A release clicks too, as NGUI does, while the button is enabled.
+	/// </summary>
 	static void Touch(string path, string message, params object[] args)
 	{
 		GameObject go = Find(path);
@@ -86,7 +89,11 @@ public static class Program
 		if (go == null) Console.WriteLine("no object " + path);
 		else if (!go.activeInHierarchy) Console.WriteLine("refused: " + path + " is inactive");
 		else if (button != null && !button.isEnabled && !release) Console.WriteLine("refused: " + path + " is disabled");
-		else Engine.Send(go, message, args);
+		else
+		{
+			Engine.Send(go, message, args);
+			if (release && (button == null || button.isEnabled)) Engine.Send(go, "OnClick");
+		}
 		Engine.Frame();
 	}
 

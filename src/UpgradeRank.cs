@@ -6,15 +6,15 @@ public class UpgradeRank : MonoBehaviour
 	private const float _rankTime = 120f;
 
 	/// <summary>
-	/// Buys the next rank of the row's hero for cash, or renews rank a. The cash flies from the
-	/// portrait to the counter and is taken at once.
+	/// Buys the next rank of the row's hero for cash, or renews rank a, at the current rank's price
+	/// (d 0, c 1, b 2, a 3). The cash flies from the portrait to the counter and is taken at once.
 	/// </summary>
 	public void CallbackUpgradeRank(GameObject obj, UIButton btn)
 	{
 		GameCommon.eHero index = (GameCommon.eHero)GetComponentInParent<UIHero>().ObjData.Index;
 		GameStruct.HeroData data = LocalUser.GetHero(index);
 
-		int cost = GameStruct.HeroUpgradeData.GetUpgradeCostRank((int)data.Rank + 1);
+		int cost = GameStruct.HeroUpgradeData.GetUpgradeCostRank((int)data.Rank);
 		if(cost > Singleton<LocalUser>.Instance.Cash)
 		{
 			LocalUser.gHeroCtrl.OnGuidedRankup(index);
@@ -48,7 +48,7 @@ public class UpgradeRank : MonoBehaviour
 	public void Refresh()
 	{
 		GameStruct.HeroData data = GetComponentInParent<UIHero>().ObjData;
-		int cost = GameStruct.HeroUpgradeData.GetUpgradeCostRank((int)data.Rank + 1);
+		int cost = GameStruct.HeroUpgradeData.GetUpgradeCostRank((int)data.Rank);
 
 		UIButtonColor.State state = (cost > Singleton<LocalUser>.Instance.Cash) ? UIButtonColor.State.Disabled : UIButtonColor.State.Normal;
 		GetComponent<UIButton>().SetState(state, true);

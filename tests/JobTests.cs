@@ -147,16 +147,21 @@ public class JobTests
 	[Fact]
 	public void RankingUpPaysCashStartsTheTimerAndDropsAtZero()
 	{
-		GameRun run = Start("wait 3;tap " + Row(1) + "/Portrait;wait 0.5;show;wait 4;show", Returning("Cash=10"));
-		Assert.Equal("[icon_rank_1]", At(run.Show(0), Row(1) + "/Portrait/Rank"));
+		string portrait = Row(1) + "/Portrait";
+		GameRun run = Start("wait 3;tap " + portrait + ";wait 0.5;show;wait 4;show;tap " + portrait + ";wait 4.5;show;tap " + portrait + ";wait 4.5;show;tap " + portrait + ";wait 1;show",
+			Returning("Cash=3"));
+		Assert.Equal("[icon_rank_1]", At(run.Show(0), portrait + "/Rank"));
 		Assert.Equal("\"Rank C reached!\"", At(run.Show(0), Row(1) + "/Tooltip/Label"));
-		Assert.Equal("\"9\"", At(run.Show(1), Token("Cash")));
-		Assert.InRange(int.Parse(At(run.Show(1), Row(1) + "/Portrait/Label").Trim('"')), 114, 117);
-		Assert.Equal(1, run.Sounds("rankup"));
-
-		GameRun poor = Start("wait 3;tap " + Row(1) + "/Portrait;wait 1;show", Returning("Cash=0"));
-		Assert.Equal("\"Get cash to rank up\"", At(poor.Show(), Row(1) + "/Tooltip/Label"));
-		Assert.Equal("[icon_rank_0]", At(poor.Show(), Row(1) + "/Portrait/Rank"));
+		Assert.Equal("\"3\"", At(run.Show(1), Token("Cash")));
+		Assert.InRange(int.Parse(At(run.Show(1), portrait + "/Label").Trim('"')), 114, 117);
+		Assert.Equal("[icon_rank_2]", At(run.Show(2), portrait + "/Rank"));
+		Assert.Equal("\"2\"", At(run.Show(2), Token("Cash")));
+		Assert.Equal("[icon_rockaat_2]", At(run.Show(2), portrait));
+		Assert.Equal("[icon_rank_3]", At(run.Show(3), portrait + "/Rank"));
+		Assert.Equal("\"0\"", At(run.Show(3), Token("Cash")));
+		Assert.Equal("\"Get cash to rank up\"", At(run.Show(4), Row(1) + "/Tooltip/Label"));
+		Assert.Equal("[icon_rank_3]", At(run.Show(4), portrait + "/Rank"));
+		Assert.Equal(3, run.Sounds("rankup"));
 
 		GameRun timed = Start("wait 4;show;wait 10;show", Returning("Cash=5", "Rank0=2", "RankTimer0=12"));
 		Assert.Contains("effects: EffectRankReady(Clone)", timed.Show(0));
@@ -168,14 +173,15 @@ public class JobTests
 	public void HonorIsBoughtWithMedalsByTapOrHold()
 	{
 		string button = Info + "/BtnUpgradeHonor";
-		GameRun run = Start("wait 3;tap " + Row(1) + "/HeroInfo;wait 0.1;show;tap " + button + ";show;press " + button + ";wait 0.5;release " + button + ";show;tap " + Info + "/BtnUpgradeRank;wait 0.1;show",
-			Returning("Medal=50", "Cash=10"));
+		GameRun run = Start("wait 3;tap " + Row(1) + "/HeroInfo;wait 0.1;show;tap " + button + ";show;press " + button + ";wait 1;release " + button + ";show;tap " + Info + "/BtnUpgradeRank;wait 0.1;show",
+			Returning("Medal=1000", "Cash=10"));
 		Assert.Equal("\"0\"", At(run.Show(0), Info + "/Honor/Val"));
 		Assert.Equal("\"5\"", At(run.Show(0), button + "/Label"));
 		Assert.Equal("\"1\"", At(run.Show(1), Info + "/Honor/Val"));
-		Assert.Equal("\"45\"", At(run.Show(1), Token("Medal")));
+		Assert.Equal("\"995\"", At(run.Show(1), Token("Medal")));
 		Assert.Equal("\"11\"", At(run.Show(1), Row(1) + "/Stat/Val"));
-		Assert.True(int.Parse(At(run.Show(2), Info + "/Honor/Val").Trim('"')) > 2);
+		// The tap, fifteen repeats in the one-second hold, and the release's click.
+		Assert.Equal("\"17\"", At(run.Show(2), Info + "/Honor/Val"));
 		Assert.Null(At(run.Show(3), Info));
 		Assert.Equal("\"Rank up with cash!\"", At(run.Show(3), Row(1) + "/Tooltip/Label"));
 	}
