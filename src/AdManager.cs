@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Collections.Concurrent;
 using GoogleMobileAds.Api;
 
 /// <summary>
@@ -10,8 +11,8 @@ using GoogleMobileAds.Api;
 public class AdManager : MonoBehaviour
 {
 	// Note. Queue for Task in Main Thread.
-	public static readonly Queue<Action> ExecuteOnMainThread =
-		new Queue <Action> ();
+	public static readonly ConcurrentQueue<Action> ExecuteOnMainThread =
+		new ConcurrentQueue <Action> ();
 	// Note. input item as index of array : ad.
 	public enum eAdType {reward, popup, resume, banner, house, cnt};
     // Note. input item as index of array: reward.   
@@ -74,11 +75,12 @@ public class AdManager : MonoBehaviour
 	void Update()
 	{
 		// Note. Process Task in Main Thread.
-		while (ExecuteOnMainThread.Count > 0)
+		Action task;
+		while (ExecuteOnMainThread.TryDequeue(out task))
 		{
 			// Callbacks from the ad SDK may arrive off the main thread; queued actions run here so
 			// Unity objects are touched only from Update.
-			ExecuteOnMainThread.Dequeue().Invoke ();
+			task.Invoke ();
 		}
 
 		// While an ad is on screen (HaltAd sets waitInterval) every timer freezes; RestartAd
@@ -174,10 +176,10 @@ public class AdManager : MonoBehaviour
 				// Marks a reward as pending until OnAdRewarded sets it back to true.
 				rewardReceived = false;
 			};
-		_adReward.OnAdClosed += CallbackAdRewardClosed;
+		_adReward.OnAdClosed += (sender, e) => ExecuteOnMainThread.Enqueue(() => CallbackAdRewardClosed(sender, e));
 		_adReward.OnAdRewarded += CallbackAdRewardFinished;
 		_adReward.OnAdLoaded += 
-			(sender, e) =>
+			(sender, e) => ExecuteOnMainThread.Enqueue(() =>
 			{
 				if (!rewardReceived)
 				{
@@ -189,20 +191,20 @@ public class AdManager : MonoBehaviour
 						rewardReceived = true;
 					}
 				}
-			};
+			});
 		_adReward.OnAdFailedToLoad += 
-			(sender, e) =>
+			(sender, e) => ExecuteOnMainThread.Enqueue(() =>
 			{
 				// A failed reward load retries at once, with no delay or retry limit.
 				PrepareAd(eAdType.reward);
-			};
+			});
 		
 		// Set Interstitial events.
-		_adPopup.OnAdClosed += CallbackAdPopupClosed;
-		_adResume.OnAdClosed += CallbackAdResumeClosed;
+		_adPopup.OnAdClosed += (sender, e) => ExecuteOnMainThread.Enqueue(() => CallbackAdPopupClosed(sender, e));
+		_adResume.OnAdClosed += (sender, e) => ExecuteOnMainThread.Enqueue(() => CallbackAdResumeClosed(sender, e));
 		_adPopup.OnAdOpening += (sender, e) => { adShown = true; };
-		_adPopup.OnAdLoaded += CallbackAdPopupLoaded;
-		_adResume.OnAdLoaded += CallbackAdResumeLoaded;
+		_adPopup.OnAdLoaded += (sender, e) => ExecuteOnMainThread.Enqueue(() => CallbackAdPopupLoaded(sender, e));
+		_adResume.OnAdLoaded += (sender, e) => ExecuteOnMainThread.Enqueue(() => CallbackAdResumeLoaded(sender, e));
 
 		// Prepare AD frame.
 		PrepareAd(eAdType.reward);
@@ -221,13 +223,13 @@ public class AdManager : MonoBehaviour
 		_adResume = new InterstitialAd(adIdResume);
 
 		// Set Interstitial events.
-		_adPopup.OnAdClosed += CallbackAdPopupClosed;
-		_adResume.OnAdClosed += CallbackAdResumeClosed;
+		_adPopup.OnAdClosed += (sender, e) => ExecuteOnMainThread.Enqueue(() => CallbackAdPopupClosed(sender, e));
+		_adResume.OnAdClosed += (sender, e) => ExecuteOnMainThread.Enqueue(() => CallbackAdResumeClosed(sender, e));
 		_adPopup.OnAdOpening += (sender, e) => { adShown = true; };
 		// This reloaded popup counts as shown as soon as it loads, before it opens.
 		_adPopup.OnAdLoaded += (sender, e) => { adShown = true; };
-		_adPopup.OnAdLoaded += CallbackAdPopupLoaded;
-		_adResume.OnAdLoaded += CallbackAdResumeLoaded;
+		_adPopup.OnAdLoaded += (sender, e) => ExecuteOnMainThread.Enqueue(() => CallbackAdPopupLoaded(sender, e));
+		_adResume.OnAdLoaded += (sender, e) => ExecuteOnMainThread.Enqueue(() => CallbackAdResumeLoaded(sender, e));
 	}	
 	
 	/// <summary>
@@ -400,10 +402,12 @@ public class AdManager : MonoBehaviour
 		_isAdRewardReady = false;	
 
 		// Closed while a loaded ad remains and no reward was granted: the notice returns so the
-		// user can try again; otherwise timers restart and a new reward ad loads.
+		// user can try again and the timers run on; otherwise timers restart and a new reward ad
+		// loads.
 		if (_adReward.IsLoaded() && !rewardReceived)
 		{
 			HudController._notiRewardBox.SetActive(true);
+			waitInterval = false;
 		}
 		else
 		{
@@ -569,6 +573,7 @@ public class AdManager : MonoBehaviour
 		if (type == eAdType.popup)
 		{
 			// Quit fallback: if no popup opens within 2 seconds the app quits anyway.
+			adShown = false;
 			StartCoroutine(WaitQuit());
 			PrepareAd(type);
 		}		

@@ -82,7 +82,7 @@ public class Aforce : Hero
 	private bool CheckPos()
 	{
 		// Ratio runs 0 to 1 along _toTar and is clamped at arrival. Example: speed 2, distance 4
-		// gives delta 4/16 = 0.25 per second.
+		// gives delta 2/4 = 0.5 per second.
 		_ratio += _deltaRatio * _fsmTime;
 
 		if (_ratio > 1f)
@@ -110,6 +110,7 @@ public class Aforce : Hero
 			// exactly on the row.
 			if (_srcPos == _tarPos)
 			{
+				if (_target) _target.EvEnemyDie -= EvRemoveTarget;
 				_target = enemy.GetComponent<Enemy>();
 				_target.EvEnemyDie += EvRemoveTarget;
 	
@@ -118,7 +119,7 @@ public class Aforce : Hero
 
 			SetAnimation(_rscAniMove, true, 1f);
 			_toTar = _tarPos - _srcPos;
-			_deltaRatio = _moveSpeed * _moveSpeed / _toTar.sqrMagnitude;
+			_deltaRatio = _moveSpeed / _toTar.magnitude;
 			_ratio = 0f;
 			_state = eState.move;
 			

@@ -45,9 +45,9 @@ public class CameraShake : MonoBehaviour
 			this.enabled = false;
 		}
 		
-		// Position is set absolutely from a random point scaled by shake, not offset from
-		// originalPos.
-		shakeCamPos = Random.insideUnitCircle * shake;
+		// Position is offset from originalPos by a random point scaled by shake, so it returns
+		// there when the shake ends.
+		shakeCamPos = originalPos + (Vector3)(Random.insideUnitCircle * shake);
 					  
 		shakeCamPos.z = camTransform.position.z;
 		

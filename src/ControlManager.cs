@@ -46,7 +46,8 @@ public class ControlManager : MonoBehaviour
 		_trBroadCast.ResetToBeginning();
 		_trBroadCast.PlayForward();
 		
-		// Every call schedules its own hide, so an older timer can hide a newer message early.
+		// A newer message drops the older one's timer, so each shows for its full time.
+		CancelInvoke ("TimerBroadcast");
 		Invoke ("TimerBroadcast", 10f);
 	}
 

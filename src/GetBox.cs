@@ -39,9 +39,9 @@ public class GetBox : MonoBehaviour
         _tarPos.x   = _srcPos.x + _popLocalX;
         _tarPos.y   = _srcPos.y - _popLocalY;
         _toTar      = _tarPos - _srcPos;
-        // The step per second is speed squared over squared distance, so travel time grows with
-        // the square of the distance. Here 0.1 * 0.1 / 0.02 = 0.5, about 2 s for the pop.
-        _deltaRatio = _moveSpeed * _moveSpeed / _toTar.sqrMagnitude;
+        // The step per second is speed over distance, so travel time grows with the distance.
+        // Here 0.1 / 0.141 = 0.71, about 1.4 s for the pop.
+        _deltaRatio = _moveSpeed / _toTar.magnitude;
         gameObject.SetActive(true);
         this.state  = eState.pop;
     }
@@ -70,7 +70,7 @@ public class GetBox : MonoBehaviour
 
             _moveSpeed  = 0.85f;
 
-            _deltaRatio = _moveSpeed * _moveSpeed / _toTar.sqrMagnitude;
+            _deltaRatio = _moveSpeed / _toTar.magnitude;
 
             _ratio    = 0.0f;
             state     = eState.fly;

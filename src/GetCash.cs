@@ -39,8 +39,8 @@ public class GetCash : MonoBehaviour
         if (_isCollect) {
             _tarPos.y = _srcPos.y + _popLocalY;
         } else {
-            // At speed 0.14 this pop runs at 0.0196 / 0.0025 = 7.84 per second, about 0.13 s. The
-            // 0.2 rise runs at 0.0196 / 0.04 = 0.49, about 2 s.
+            // At speed 0.14 this pop runs at 0.14 / 0.05 = 2.8 per second, about 0.36 s. The
+            // 0.2 rise runs at 0.14 / 0.2 = 0.7, about 1.4 s.
             _tarPos.y = _srcPos.y + _popRankY;
             // The amount is taken off here and never added back. Zero or negative amounts change
             // nothing.
@@ -50,7 +50,7 @@ public class GetCash : MonoBehaviour
             }
         }        
         _toTar      = _tarPos - _srcPos;
-        _deltaRatio = _moveSpeed * _moveSpeed / _toTar.sqrMagnitude;
+        _deltaRatio = _moveSpeed / _toTar.magnitude;
         gameObject.SetActive(true);
         this.state  = eState.pop;
     }
@@ -75,11 +75,11 @@ public class GetCash : MonoBehaviour
             _tarPos   = _finPos;
             _toTar    = _tarPos - _srcPos;
 
-            // The fly time depends on the squared distance to finPos: 0.7225 / 4 for 2 units gives
-            // about 5.5 s.
+            // The fly time grows with the distance to finPos: 0.85 / 2 for 2 units gives about
+            // 2.4 s.
             _moveSpeed  = 0.85f;
 
-            _deltaRatio = _moveSpeed * _moveSpeed / _toTar.sqrMagnitude;
+            _deltaRatio = _moveSpeed / _toTar.magnitude;
 
             _ratio    = 0.0f;
             state     = eState.fly;

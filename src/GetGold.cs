@@ -83,7 +83,7 @@ public class GetGold : MonoBehaviour
             _tarPos   = TokenGold._posTokenGold;
             _toTar    = _tarPos - _srcPos;
 
-            _deltaRatio = _moveSpeed * _moveSpeed / _toTar.sqrMagnitude;
+            _deltaRatio = _moveSpeed / _toTar.magnitude;
 
             _ratio    = 0.0f;
             state     = eState.fly;

@@ -71,9 +71,9 @@ public class GetMedal : MonoBehaviour {
 		_tarPos.y = _srcPos.y - localY;
 
 		_toTar = _tarPos - _srcPos;
-		// Progress per second is speed/distance; both terms are squared to avoid a square root. A
-		// zero-length offset (single medal) divides by zero.
-		_deltaRatio = _moveSpeed*_moveSpeed/_toTar.sqrMagnitude;
+		// Progress per second is speed/distance. A zero-length offset (single medal) divides by
+		// zero.
+		_deltaRatio = _moveSpeed/_toTar.magnitude;
 
 		gameObject.SetActive(true);
 		
@@ -113,7 +113,7 @@ public class GetMedal : MonoBehaviour {
 			_toTar = _tarPos - _srcPos;
 
 			_moveSpeed = 0.85f;
-			_deltaRatio = _moveSpeed*_moveSpeed/_toTar.sqrMagnitude;
+			_deltaRatio = _moveSpeed/_toTar.magnitude;
 			_ratio = 0f;
 
 			state = eState.fly;

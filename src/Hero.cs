@@ -167,9 +167,9 @@ public class Hero : Unit {
 		_tarPos = _srcPos;
 		_tarPos.x = _srcPos.x - 5f;
 		_toTar = _tarPos - _srcPos;
-		// Move target is 5 units left, so _toTar.x is -5 and this ratio is negative; ActNext
-		// subtracts the offset, which cancels the sign.
-		_deltaRatio = _moveSpeed/ _toTar.x ;
+		// Move target is 5 units left; the ratio runs 0 to 1 along _toTar at _moveSpeed units
+		// per second and is clamped at arrival.
+		_deltaRatio = _moveSpeed/ _toTar.magnitude ;
 		
 		_ratio = 0f;
 		_state = eState.nextMove;
@@ -209,22 +209,24 @@ public class Hero : Unit {
 				return;
 			}
 			SetAnimation(_rscAniAttack, false, _aniSpeedAttack);
-			// This handler is added on every shot and never removed, so handlers accumulate; it
-			// only reverts to the ready loop while still attacking.
-			_skeletonAnimation.state.Complete +=
-			(Spine.AnimationState state, int trackIndex, int loopCnt) => {
-				if(_state.Equals(eState.attack)) {
-					SetAnimation(_rscAniReady, true, _aniSpeed);
-				}
-				return;
-			};
+			// Removed before it is added, so one handler stays subscribed however many shots are
+			// fired; it only reverts to the ready loop while still attacking.
+			_skeletonAnimation.state.Complete -= CallbackCompleteAttack;
+			_skeletonAnimation.state.Complete += CallbackCompleteAttack;
 
 			ActFire();
 			_elapsedTimeFire = 0f;
 		}
 	}
+	void CallbackCompleteAttack(Spine.AnimationState state, int trackIndex, int loopCnt) {
+		if(_state.Equals(eState.attack)) {
+			SetAnimation(_rscAniReady, true, _aniSpeed);
+		}
+		return;
+	}
 	protected virtual bool CheckTarget() {
 		Vector2 pos = transform.position;
+		if(_target) { _target.EvEnemyDie -= EvRemoveTarget; }
 		foreach (GameObject obj in PlayManager._enemy) {
 			if(obj == null) { continue; }
 			
@@ -236,8 +238,8 @@ public class Hero : Unit {
 			// Lane match means vertical positions within 0.1 units; bosses are valid from any
 			// lane.
 			if(Mathf.Abs(pos.y - enemyPos.y) < 0.1f || _target._isBoss) {
-				// Subscribes on each successful scan; EvRemoveTarget clears the target when that
-				// enemy dies.
+				// Subscribes on each successful scan, after the previous target's subscription was
+				// dropped above; EvRemoveTarget clears the target when that enemy dies.
 				_target.EvEnemyDie += new Enemy.DelEnemy(EvRemoveTarget);
 				return true;
 			}
@@ -253,7 +255,7 @@ public class Hero : Unit {
 	}
 
 	protected virtual void ActNext() {
-		transform.position = _srcPos - _toTar*_ratio;
+		transform.position = _srcPos + _toTar*_ratio;
 	}
 	protected virtual void ActFire() {
 		GameObject obj = GameObject.Instantiate(PlayManager._prefabProjectile) as GameObject;

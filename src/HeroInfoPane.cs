@@ -155,7 +155,7 @@ public class HeroInfoPane : UIPopup
 
 	public void CallbackBtnUpgradeRank() {
 		LocalUser.gHeroCtrl.OnGuidedRankup(_selectedHero);
-		// Closes this pane directly, so HudController's _activePopup still records heroInfo.
+		// Close hides the pane, which resets HudController's _activePopup.
 		Close();
 	}
 	public void RunFxHonorUpgrade() {

@@ -154,7 +154,8 @@ public class HudController : MonoBehaviour {
 	}
 
 	public void ShowFrameAd() {
-		// Opens the alarm pane without closing any other popup, only recording it as active.
+		// Closes any other popup first, then records the alarm pane as active.
+		ShowPopup(ePopup.none);
 		_activePopup = ePopup.alarm;
 		_alarmPane.Show(AlarmPane.alarmType.adHouse, AdManager.eRewardType.none, 0);
 	}
@@ -165,7 +166,7 @@ public class HudController : MonoBehaviour {
 	}
 
 	public void CloseAlarmPane() {
-		// Does not reset _activePopup, so the next ShowPopup will close the alarm pane again.
+		// Close hides the pane, which resets _activePopup.
 		_alarmPane.Close();
 	}
 }

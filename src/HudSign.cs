@@ -122,13 +122,13 @@ public class HudSign : MonoBehaviour {
 			// Bosses start at four times scale and shrink in; normal waves use scale 1, so no
 			// zoom.
 			_tweenType.from = new Vector3(4f, 4f, 1f);
-			_tweenName.duration = 0.1f;
-			_tweenName.delay = 0.15f;
+			_tweenType.duration = 0.1f;
+			_tweenType.delay = 0.15f;
 		}
 		else {
 			_tweenType.from = new Vector3(1f, 1f, 1f);
-			_tweenName.duration = 0f;
-			_tweenName.delay = 0f;
+			_tweenType.duration = 0f;
+			_tweenType.delay = 0f;
 		}
 		
 		_tweenType.PlayForward();

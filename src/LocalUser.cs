@@ -246,7 +246,7 @@ public class LocalUser : Singleton<LocalUser>
         _cash = 10;
         _medal = 0;
         _gold = 0;
-        _maxWave = 1;
+        _maxWave = 0;
         PlayManager._wave = 1;
         PlayManager._rewardCash = 0;
         PlayManager._rewardMedal = 0;

@@ -310,8 +310,10 @@ public class PlayManager : MonoBehaviour
         string quest = string.Empty;
         string leaderboard = string.Empty;
         // Milestones fire only when a wave is reached for the first time. The wave number is one
-        // past the stage cleared, so reaching wave 2 means Stage1 was beaten.
-        if (_wave > Singleton<LocalUser>.Instance.MaxWave)
+        // past the stage cleared, so reaching wave 2 means Stage1 was beaten; MaxWave is the
+        // highest wave cleared, so waves up to MaxWave + 1 were reached before. A clear of the
+        // capped wave 900 always counts.
+        if (_wave > Singleton<LocalUser>.Instance.MaxWave + 1 || maxWaveAchieved)
         {
             switch (_wave)
             {
@@ -894,11 +896,11 @@ public class PlayManager : MonoBehaviour
 
     void CheckReward(bool isBoss, out int gold, out int cash)
     {
-        // These Random objects are seeded by the clock. Instances created within the same moment
-        // can produce identical sequences.
+        // One Random object gives all three rolls, so they are independent; clock-seeded
+        // instances created within the same moment would repeat one sequence.
         System.Random rnd_0 = new System.Random();
-        System.Random rnd_1 = new System.Random();
-        System.Random rnd_2 = new System.Random();
+        System.Random rnd_1 = rnd_0;
+        System.Random rnd_2 = rnd_0;
 
         int chance = rnd_0.Next(0, 100);
         cash = 0;

@@ -129,8 +129,9 @@ public class UIAdventureController : UIPopup {
 			strWave = "Check";
 			GameObject goCheck = _cellClear[i].transform.Find(strWave).gameObject;
 			int checkWave = (i+1)*_cellCnt;
-			// Check shows if either the best wave or the current wave has reached the milestone.
-			if(checkWave>Singleton<LocalUser>.Instance.MaxWave && checkWave>PlayManager._wave){
+			// Check shows if either the best wave reached (one past MaxWave, the best cleared) or
+			// the current wave has reached the milestone.
+			if(checkWave>Singleton<LocalUser>.Instance.MaxWave + 1 && checkWave>PlayManager._wave){
 				goCheck.SetActive(false);
 				strSprite = "wave_not";
 			} else {
@@ -180,8 +181,8 @@ public class UIAdventureController : UIPopup {
 	{
 		// Order matters. The best wave and the medal buff read _wave before it is zeroed, and
 		// rewards are banked before they are cleared.
-		if(PlayManager._wave > Singleton<LocalUser>.Instance.MaxWave){
-			Singleton<LocalUser>.Instance.MaxWave = PlayManager._wave;
+		if(PlayManager._wave - 1 > Singleton<LocalUser>.Instance.MaxWave){
+			Singleton<LocalUser>.Instance.MaxWave = PlayManager._wave - 1;
 		}
 		
 		// New reset

@@ -473,7 +473,7 @@ public class UIMenuController : UIPopup
 				}
 				case eSetting.language:
 				{
-					eCvtType = eBtnType.toggle;
+					eCvtType = eBtnType.serial;
 					param_indicater.field = "_sel6";
 					// Language is stored as an int and cast directly, so only 0 and 1 map to named
 					// states.
@@ -496,8 +496,7 @@ public class UIMenuController : UIPopup
 
 			var btnSetting = _cellMenuSetting[i].transform.Find("Select").GetComponentInChildren<UIButton>();
 			
-			// Language passes eToggle as none, so its toggle sprite stays empty until the first
-			// click, which switches it to the serial (yellow) type.
+			// Language is the serial (yellow) type, as its click keeps it.
 			RefreshSelect(btnSetting,eCvtType,eToggle);		
 			EventDelegate onClick = new EventDelegate(gameObject.GetComponent<UIMenuController>(), "CallbackSelect");
 			onClick.parameters[0] = param_indicater;

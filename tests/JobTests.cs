@@ -209,7 +209,8 @@ public class JobTests
 	[Fact]
 	public void MenuSettingsSwitchSoundMusicAndLanguageAndAreKept()
 	{
-		GameRun run = Start("wait 3;tap " + Hud + "/BtnMenu;wait 0.1;tap " + Setting(1) + ";tap " + Setting(2) + ";tap " + Setting(3) + ";wait 5;show");
+		GameRun run = Start("wait 3;tap " + Hud + "/BtnMenu;wait 0.1;show;tap " + Setting(1) + ";tap " + Setting(2) + ";tap " + Setting(3) + ";wait 5;show");
+		Assert.Equal("[btn_yellow]", At(run.Show(0), Setting(3)));
 		Assert.Contains("music: stop", run.Output.Split("> tap")[3]);
 		Assert.Equal("\"꺼짐\"", At(run.Show(), Setting(1) + "/Label"));
 		Assert.Equal("\"메뉴\"", At(run.Show(), Menu + "/Title"));
@@ -252,8 +253,8 @@ public class JobTests
 	[Fact]
 	public void TimedAdsShowOnTheirIntervalsAndOnResume()
 	{
-		GameRun run = Start("wait 3;pause;resume;wait 296;wait 5");
-		Assert.Contains("interstitial shown (YOUR_ADMOB_RESUME_AD_UNIT_ID)", run.Output.Split("> resume")[1].Split("> wait")[0]);
+		GameRun run = Start("wait 3;pause;resume;wait 0.1;wait 296;wait 5");
+		Assert.Contains("interstitial shown (YOUR_ADMOB_RESUME_AD_UNIT_ID)", run.Output.Split("> resume")[1].Split("> wait 296")[0]);
 		string[] parts = run.Output.Split("> wait 5");
 		Assert.DoesNotContain("POPUP", parts[0]);
 		Assert.Contains("interstitial shown (YOUR_ADMOB_POPUP_AD_UNIT_ID)", parts[1]);
@@ -263,7 +264,7 @@ public class JobTests
 	[Fact]
 	public void BackKeyClosesPanesThenAsksToQuit()
 	{
-		GameRun run = Start("wait 3;tap " + Hud + "/BtnMenu;wait 0.1;back;show;back;wait 0.1;show;tap " + Alarm + "/BtnNo;back;tap " + Alarm + "/BtnYes;wait 1;show");
+		GameRun run = Start("wait 3;tap " + Hud + "/BtnMenu;wait 0.1;back;show;back;wait 0.1;show;tap " + Alarm + "/BtnNo;back;tap " + Alarm + "/BtnYes;wait 0.1;wait 1;show");
 		Assert.Null(At(run.Show(0), Menu));
 		Assert.Equal("\"Quit the game?\"", At(run.Show(1), Alarm + "/Desc/Label"));
 		Assert.Contains("application: quit", run.Output);
@@ -273,9 +274,14 @@ public class JobTests
 	[Fact]
 	public void MilestonesAreReportedOnFirstReach()
 	{
-		GameRun run = Start("wait 3", Returning("Wave=31", "MaxWave=30"));
+		GameRun run = Start("wait 40", Returning("Wave=30", "MaxWave=29", "Rank0=3", "RankTimer0=5000", "Level0=500"));
 		Assert.Contains("signin: report progress ACHIEVEMENT_ID_STAGE30 100", run.Output);
 		Assert.Contains("adbrix: retention Stage30", run.Output);
+		Assert.Equal("31", run.PrefsValue("Wave"));
+
+		GameRun again = Start("wait 3", run.PrefsFile);
+		Assert.DoesNotContain("Stage30", again.Output);
+		Assert.DoesNotContain("STAGE30", again.Output);
 
 		GameRun last = Start("wait 3", Returning("Wave=901", "MaxWave=899"));
 		Assert.Contains("adbrix: retention Stage900", last.Output);

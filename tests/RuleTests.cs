@@ -118,4 +118,46 @@ public class RuleTests
 		Assert.Equal(23400, HitPoints<EnemyAnt>(25, true));
 		Assert.Equal(60, HitPoints<EnemyMantis>(3, false));
 	}
+
+	[Fact]
+	public void FlightsAndMovesKeepTheirSpeedWhateverTheDistance()
+	{
+		const BindingFlags Any = BindingFlags.Instance | BindingFlags.NonPublic;
+		float Rate(object o) { return (float)o.GetType().GetField("_deltaRatio", Any).GetValue(o); }
+		void Call(object o, string method) { o.GetType().GetMethod(method, Any).Invoke(o, null); }
+		T Unit<T>() where T : Hero
+		{
+			T unit = new GameObject("unit").AddComponent<T>();
+			typeof(Unit).GetField("_skeletonAnimation", Any).SetValue(unit, unit.gameObject.AddComponent<Spine.Unity.SkeletonAnimation>());
+			return unit;
+		}
+
+		// A coin 5 units below the gold counter flies at 1 unit a second: 0.2 of the way a second.
+		GetGold gold = new GameObject("gold").AddComponent<GetGold>();
+		typeof(GetGold).GetField("rb", Any).SetValue(gold, gold.gameObject.AddComponent<Rigidbody2D>());
+		typeof(GetGold).GetField("_elapsedPopTime", Any).SetValue(gold, 1.1f);
+		TokenGold._posTokenGold = new Vector3(0f, 5f, 0f);
+		Call(gold, "OnEnterPop");
+		Assert.Equal(0.2f, Rate(gold), 4);
+
+		// The third of six medals pops 0.056 left and 0.14 down at 0.14 units a second.
+		GetMedal medal = new GameObject("medal").AddComponent<GetMedal>();
+		medal.Init(2, 6, new Vector3(0f, 0f, 0f), 0);
+		Assert.Equal(0.14f / new Vector3(0.056f, 0.14f, 0f).magnitude, Rate(medal), 4);
+
+		// A-Force steps 0.25 down to an enemy's row at 0.15 units a second.
+		Aforce aforce = Unit<Aforce>();
+		GameObject enemy = new GameObject("enemy");
+		enemy.transform.position = new Vector3(-0.3f, -0.25f, 0f);
+		PlayManager._enemy = new List<GameObject> { enemy };
+		Call(aforce, "CheckTarget");
+		Assert.Equal(0.6f, Rate(aforce), 4);
+
+		// Between stages a hero walks 5 units left and stops there.
+		Minion minion = Unit<Minion>();
+		minion.transform.position = new Vector3(1f, 0f, 0f);
+		minion.PlayNextMove();
+		for (int i = 0; i < 2000; ++i) typeof(Hero).GetMethod("OnEnterNextMove", Any).Invoke(minion, null);
+		Assert.Equal(-4f, minion.transform.position.x, 4);
+	}
 }

@@ -29,6 +29,8 @@ namespace UnityEngine
 
 		public float sqrMagnitude { get { return x * x + y * y + z * z; } }
 
+		public float magnitude { get { return (float)Math.Sqrt(sqrMagnitude); } }
+
 		public static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
 
 		public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }

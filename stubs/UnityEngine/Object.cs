@@ -214,6 +214,8 @@ namespace UnityEngine
 		public void StopCoroutine(string methodName) { Engine.StopCoroutine(this, null, methodName); }
 
 		public void Invoke(string methodName, float time) { Engine.Invoke(this, methodName, time); }
+
+		public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName); }
 	}
 
 	public class Transform : Component, IEnumerable
