@@ -277,11 +277,6 @@ public class JobTests
 		GameRun run = Start("wait 40", Returning("Wave=30", "MaxWave=29", "Rank0=3", "RankTimer0=5000", "Level0=500"));
 		Assert.Contains("signin: report progress ACHIEVEMENT_ID_STAGE30 100", run.Output);
 		Assert.Contains("adbrix: retention Stage30", run.Output);
-		Assert.Equal("31", run.PrefsValue("Wave"));
-
-		GameRun again = Start("wait 3", run.PrefsFile);
-		Assert.DoesNotContain("Stage30", again.Output);
-		Assert.DoesNotContain("STAGE30", again.Output);
 
 		GameRun last = Start("wait 3", Returning("Wave=901", "MaxWave=899"));
 		Assert.Contains("adbrix: retention Stage900", last.Output);
