@@ -55,7 +55,7 @@ public class Enemy : Unit
 		{
 			// Relies on enum order: init, begin and wander count as alive, while die and
 			// everything after it count as dead. Reordering eState changes this.
-			return (int) _state < (int) eState.die;
+			return _state < eState.die;
 		}
 	}
 
@@ -114,7 +114,7 @@ public class Enemy : Unit
 	{
 		// Needs _maxHp already scaled by SetEnemy, or the enemy starts with the base value.
 		_hp = _maxHp;
-		var objHpGauge = (GameObject) Instantiate(HudController._prefabHpGauge);
+		var objHpGauge = Instantiate(HudController._prefabHpGauge);
 		objHpGauge.transform.SetParent(LocalUser.gHudCtrl.transform, false);
 		Vector3 vec = this.transform.position;
 		vec.y += 0.15f;
@@ -195,7 +195,7 @@ public class Enemy : Unit
 		// throws.
 		int tokenGold = PlayManager._wave * _goldCnt * 100;
 		int tokenGoldVal = tokenGold / _goldCnt;
-		var objToken_gold = (GameObject) Instantiate(HudController._prefabGoldVal);
+		var objToken_gold = Instantiate(HudController._prefabGoldVal);
 		objToken_gold.transform.SetParent(LocalUser.gHudCtrl.transform, false);
 		Vector3 vec = transform.position;
 		vec.y += 0.1f;
@@ -215,13 +215,13 @@ public class Enemy : Unit
 		if (LocalUser.gAdMgr._isAdRewardReady
 			&& !HudController._notiRewardBox.activeInHierarchy) {
 			LocalUser.gAdMgr._isAdRewardReady = false;
-			var objBox = (GameObject) Instantiate(PlayManager._prefabBox);
+			var objBox = Instantiate(PlayManager._prefabBox);
 			objBox.transform.SetParent(LocalUser.gParticleCtrl.transform, false);
 			Vector3 posBoxTar = HudController._notiBoxTarPos;
 			objBox.GetComponent<GetBox>().Init(posFxFromDie, posBoxTar, _cash);
 		}
 		if (_cash > 0) {
-			var objCash = (GameObject) Instantiate(PlayManager._prefabCash);
+			var objCash = Instantiate(PlayManager._prefabCash);
 			objCash.transform.SetParent(LocalUser.gParticleCtrl.transform, false);
 			Vector3 posTokenCash = TokenCash._posTokenCash;
 			objCash.GetComponent<GetCash>().Init(posFxFromDie, posTokenCash, _cash, true);
@@ -232,14 +232,14 @@ public class Enemy : Unit
 			PlayManager._lastMedalRewardWave = PlayManager._wave;
 			var objMedal = new GameObject[6];
 			for (int i = 0; i < 6; ++i) {
-				objMedal[i] = (GameObject) Instantiate(PlayManager._prefabMedal);
+				objMedal[i] = Instantiate(PlayManager._prefabMedal);
 				objMedal[i].transform.SetParent(LocalUser.gParticleCtrl.transform, false);
 				// Each of the 6 medals gets its index so it can take its own path.
 				objMedal[i].GetComponent<GetMedal>().Init(i, 6, posFxFromDie, _medal);
 			}
 		}
 		for (int i = 0; i < _goldCnt; ++i) {
-			arrGold[i] = (GameObject) Instantiate(PlayManager._prefabGold); 
+			arrGold[i] = Instantiate(PlayManager._prefabGold); 
 			arrGold[i].transform.SetParent(LocalUser.gParticleCtrl.transform, false);
 			arrGold[i].GetComponent<GetGold>().Init(i, posFxFromDie, tokenGoldVal);
 		}
@@ -299,7 +299,7 @@ public class Enemy : Unit
 			Debug.LogWarning("Invalid Fx Index!");
 			return;
 		}
-		var obj = (GameObject) Instantiate(src);
+		var obj = Instantiate(src);
 		obj.transform.SetParent(PlayManager._fx.transform, false);
 		obj.transform.position = _fxPosition;
 		// Scale is copied from the template, and doubled on x and y for a boss.
@@ -406,7 +406,7 @@ public class Enemy : Unit
 		// add nothing at this step.
 		_maxHp += (wave / 3) * _maxHp;
 		var share = wave / 10;
-		var rate = (float) Math.Pow((float) share, 2) * 3f;
+		var rate = (float) Math.Pow(share, 2) * 3f;
 		_maxHp += (int) (_maxHp * rate);
 		if (_isBoss) {
 			_maxHp *= 20;

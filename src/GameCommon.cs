@@ -216,15 +216,15 @@ public class GameCommon : MonoBehaviour
                 // Only one decimal digit is kept. For 12,345,000 the remainder is 345,000 and
                 // divide is 100,000, so front is 3 and the result is "12.3M". A zero digit is
                 // dropped, so 12,045,000 gives "12M".
-                long divide = (long)Math.Pow(10.0, (double)offset);
+                long divide = (long)Math.Pow(10.0, offset);
                 int front = (int)(remainder / divide);
                 if (front > 0) {
                     // case of 10.0T, 10.0B, 10.0M, 10.0K.
                     strRet += "." + string.Format("{0:d}", front);
                 }
             } else {
-                long divide = (long)Math.Pow(10.0, (double)offset);
-                long prebase = (long)Math.Pow(10.0, (double)(offset - 1));
+                long divide = (long)Math.Pow(10.0, offset);
+                long prebase = (long)Math.Pow(10.0, offset - 1);
                 long postfirst = (remainder % divide);
                 // val is the first two digits after the point. The remainder 234,000 of 1,234,000
                 // gives 2 * 10 + 3 = 23, shown as "1.23M".

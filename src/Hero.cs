@@ -258,7 +258,7 @@ public class Hero : Unit {
 		transform.position = _srcPos + _toTar*_ratio;
 	}
 	protected virtual void ActFire() {
-		GameObject obj = GameObject.Instantiate(PlayManager._prefabProjectile) as GameObject;
+		GameObject obj = GameObject.Instantiate(PlayManager._prefabProjectile);
 		obj.transform.SetParent(LocalUser.gPlayMgr.gameObject.transform, false);
 		Vector3 pos = transform.position;
 		pos.y += _projOffsetY;

@@ -409,7 +409,7 @@ public class LocalUser : Singleton<LocalUser>
     {
         for (int i = 0; i < _heroes.Count; ++i)
         {
-            PlayerPrefs.SetInt("Level" + i.ToString(), (int)GetHero((GameCommon.eHero)i).Level);
+            PlayerPrefs.SetInt("Level" + i.ToString(), GetHero((GameCommon.eHero)i).Level);
         }
     }
 
@@ -417,7 +417,7 @@ public class LocalUser : Singleton<LocalUser>
     {
         for (int i = 0; i < _heroes.Count; ++i)
         {
-            PlayerPrefs.SetInt("Honor" + i.ToString(), (int)GetHero((GameCommon.eHero)i).Honor);
+            PlayerPrefs.SetInt("Honor" + i.ToString(), GetHero((GameCommon.eHero)i).Honor);
         }
     }
 

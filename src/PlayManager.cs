@@ -735,7 +735,7 @@ public class PlayManager : MonoBehaviour
     {
         GameObject objOrigin = (isMinion) ? _prefabMinion : _prefabAforce;
 
-        GameObject instObj = Instantiate(objOrigin, _posHero[(int)index], Quaternion.identity) as GameObject;
+        GameObject instObj = Instantiate(objOrigin, _posHero[(int)index], Quaternion.identity);
         instObj.transform.SetParent(LocalUser.gPlayMgr.gameObject.transform, false);
         instObj.transform.position = _posHero[(int)index];
 
@@ -824,7 +824,7 @@ public class PlayManager : MonoBehaviour
         _bossAlive = true;
 
 
-        GameObject gob = Instantiate(enemy, enemy.transform.position, Quaternion.identity) as GameObject;
+        GameObject gob = Instantiate(enemy, enemy.transform.position, Quaternion.identity);
         gob.transform.SetParent(LocalUser.gPlayMgr.gameObject.transform, false);
         System.Random rnd = new System.Random();
         // The boss only appears in lanes 4 and 5, the two lowest. Its scale is tripled in x and y.
@@ -877,7 +877,7 @@ public class PlayManager : MonoBehaviour
         }
 
 
-        GameObject gob = Instantiate(enemy, enemy.transform.position, Quaternion.identity) as GameObject;
+        GameObject gob = Instantiate(enemy, enemy.transform.position, Quaternion.identity);
         gob.transform.SetParent(LocalUser.gPlayMgr.gameObject.transform, false);
         System.Random rnd = new System.Random();
         int idx = rnd.Next(0, _lane.Length);
@@ -957,7 +957,7 @@ public class PlayManager : MonoBehaviour
 
     public void OnChangedRank(GameCommon.eHero index)
     {
-        GameObject obj = Instantiate(LocalUser.gParticleCtrl.m_effectRankUpgrade) as GameObject;
+        GameObject obj = Instantiate(LocalUser.gParticleCtrl.m_effectRankUpgrade);
         obj.transform.SetParent(LocalUser.gParticleCtrl.gameObject.transform, false);
         obj.transform.position = _objHeroes[index].transform.position;
 

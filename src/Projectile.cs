@@ -166,7 +166,7 @@ public class Projectile : MonoBehaviour
 
     void ActDamage()
     {
-        GameObject obj = Instantiate(HudController._prefabDamageVal) as GameObject;
+        GameObject obj = Instantiate(HudController._prefabDamageVal);
         obj.transform.SetParent(LocalUser.gHudCtrl.gameObject.transform, false);
         obj.transform.position = this.transform.position;
         obj.SetActive(true);

@@ -89,7 +89,7 @@ public class UIAdventureController : UIPopup {
 		// Each refresh instantiates 30 new cells into _cellClear. CallbackClose destroys them, so
 		// it must run before the next Refresh.
 		for(int i=0; i<_cellCnt; i++){
-			_cellClear[i] = (GameObject)Instantiate(m_prefabUIClear, m_prefabUIClear.transform.localPosition, Quaternion.identity);
+			_cellClear[i] = Instantiate(m_prefabUIClear, m_prefabUIClear.transform.localPosition, Quaternion.identity);
 			_cellClear[i].transform.SetParent(_gridClear.transform, false);
 			Vector3 newPosition = m_prefabUIClear.transform.localPosition;
 			// Cells stack downward by cell height plus 1. With a height of 40, cell 2 sits 82

@@ -92,7 +92,7 @@ public class UIHeroController : MonoBehaviour
 
         for (int i = 0; i < (int)eHero.cnt; ++i)
         {
-            _cellHero[i] = Instantiate(m_prefabUIHero, m_prefabUIHero.transform.localPosition, Quaternion.identity) as GameObject;
+            _cellHero[i] = Instantiate(m_prefabUIHero, m_prefabUIHero.transform.localPosition, Quaternion.identity);
             _cellHero[i].transform.SetParent(_gridHero.transform, false);
 
             string str = "Portrait";
@@ -449,13 +449,13 @@ public class UIHeroController : MonoBehaviour
     // 랭크 하락
     private void DegradeRank(eHero index)
     {
-        if ((int)index >= (int)eHero.cnt) { return; }
+        if (index >= eHero.cnt) { return; }
 
         HeroData data = LocalUser.GetHero(index);
         eHeroRank prevRank = data.Rank;
         // A hero above rank d drops one rank and gets a fresh 20-second timer. At rank d the timer
         // is cleared, so the countdown stops.
-        if ((int)data.Rank > (int)eHeroRank.d)
+        if (data.Rank > eHeroRank.d)
         {
             // Post-decrement hands the rank from before the drop to OnChangedRank, while data
             // keeps the lowered rank.
@@ -640,7 +640,7 @@ public class UIHeroController : MonoBehaviour
                 // tip. Otherwise the longer variant is used.
                 if (_rankTimer[(int)i] >= 90f)
                 {
-                    if ((int)LocalUser.GetHero(i).Rank < (int)eHeroRank.a)
+                    if (LocalUser.GetHero(i).Rank < eHeroRank.a)
                     {
                         rankup = eTooltip.rankup;
                     }
@@ -671,11 +671,11 @@ public class UIHeroController : MonoBehaviour
 
         // Tooltip values below res_unlock depend on affordability. Values from res_unlock up are
         // result messages and are always shown.
-        if ((int)idxTooltip < (int)eTooltip.res_unlock)
+        if (idxTooltip < eTooltip.res_unlock)
         {
             // A result message still on screen is not overwritten by an affordability tip; it
             // stays until its close timer resets the state.
-            if ((int)prevState >= (int)eTooltip.res_unlock) { return; }
+            if (prevState >= eTooltip.res_unlock) { return; }
 
             eHeroRank prevRank = LocalUser.GetHero(idxHero).Rank;
             // The rank-up cost is looked up by the current rank's numeric value, and is compared
@@ -726,7 +726,7 @@ public class UIHeroController : MonoBehaviour
             // waiting or reminder message is chosen instead of a new-rank message.
             if (LocalUser.GetHero(idxHero).Rank.Equals(prevRank))     // 반복해서 반제되면 랭크 차이가 없다
             {
-                if ((int)prevRank < (int)eHeroRank.a)
+                if (prevRank < eHeroRank.a)
                 {
                     if (_rankTimer[(int)idxHero] >= 90f)     // 90초 이상
                     {

@@ -338,7 +338,7 @@ public class UIMenuController : UIPopup
 			eBtnType eCvtType = eBtnType.none;
 
 			// 1. Create cell object.
-			_cellMenuCommunity[i] = Instantiate(m_prefabUIMenu[eCtg],m_prefabUIMenu[eCtg].transform.localPosition,Quaternion.identity) as GameObject;
+			_cellMenuCommunity[i] = Instantiate(m_prefabUIMenu[eCtg],m_prefabUIMenu[eCtg].transform.localPosition,Quaternion.identity);
 			_cellMenuCommunity[i].transform.SetParent(_gridMenu[eCtg].transform,false);
 
 			// 2. Set the cell's position.
@@ -431,7 +431,7 @@ public class UIMenuController : UIPopup
 			eBtnType eCvtType = eBtnType.none;
 
 			// 1. Create cell object.
-			_cellMenuSetting[i] = Instantiate(m_prefabUIMenu[eCtg],m_prefabUIMenu[eCtg].transform.localPosition,Quaternion.identity) as GameObject;
+			_cellMenuSetting[i] = Instantiate(m_prefabUIMenu[eCtg],m_prefabUIMenu[eCtg].transform.localPosition,Quaternion.identity);
 			_cellMenuSetting[i].transform.SetParent(_gridMenu[eCtg].transform,false);
 
 			// 2. Set the cell's position.

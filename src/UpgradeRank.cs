@@ -21,7 +21,7 @@ public class UpgradeRank : MonoBehaviour
 			return;
 		}
 
-		GameObject objCash = (GameObject)Instantiate(PlayManager._prefabCash);
+		GameObject objCash = Instantiate(PlayManager._prefabCash);
 		objCash.transform.SetParent(LocalUser.gParticleCtrl.transform, false);
 		objCash.GetComponent<GetCash>().Init(transform.position, TokenCash._posTokenCash, cost, false);
 
