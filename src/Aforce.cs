@@ -132,8 +132,6 @@ public class Aforce : Hero
 
 	public override void OnChangedHero (bool isKeepAni = false)
 	{
-        int rank = (int)_heroData.Rank;
-
 		_rscAniReady = "rd_01";
 		_rscAniAttack = "atk_m_01";
 		_rscAniMove = "mv";

@@ -175,7 +175,6 @@ public class Enemy : Unit
 		RunFx(idx);
 
 		if(idx.Equals(Fx.eFx.enemyDie)) {
-			float af = invokeSfx - invokeVfx;
 			waitPeriod = new WaitForSeconds(invokeSfx - invokeVfx);
 			yield return waitPeriod;
 			LocalUser.gSoundMgr.PlaySfx(SoundManager.eSfx.die);

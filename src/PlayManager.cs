@@ -898,11 +898,9 @@ public class PlayManager : MonoBehaviour
     {
         // One Random object gives all three rolls, so they are independent; clock-seeded
         // instances created within the same moment would repeat one sequence.
-        System.Random rnd_0 = new System.Random();
-        System.Random rnd_1 = rnd_0;
-        System.Random rnd_2 = rnd_0;
+        System.Random rnd = new System.Random();
 
-        int chance = rnd_0.Next(0, 100);
+        int chance = rnd.Next(0, 100);
         cash = 0;
         if (isBoss)
         {
@@ -911,10 +909,10 @@ public class PlayManager : MonoBehaviour
             // 99, a 1% chance, and gives 1 to 7 gold.
             if (chance > 90)
             {
-                cash = rnd_2.Next(1, 3);
+                cash = rnd.Next(1, 3);
             }
 
-            gold = rnd_1.Next(40, 80);
+            gold = rnd.Next(40, 80);
         }
         else
         {
@@ -923,7 +921,7 @@ public class PlayManager : MonoBehaviour
                 cash = 1;
             }
 
-            gold = rnd_1.Next(1, 8);
+            gold = rnd.Next(1, 8);
         }
     }
 
