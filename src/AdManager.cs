@@ -303,7 +303,7 @@ public class AdManager : MonoBehaviour
 		string adbrix = string.Empty;
 		string adbrix2 = string.Empty;
 
-		bool stuffOK = false;
+		bool isInterstitial = false;
 
 		switch (type){
 			case eAdType.reward:
@@ -322,7 +322,7 @@ public class AdManager : MonoBehaviour
 				_adPopup.Show();
 
 				adbrix = "AD_banner_full1";
-				stuffOK = true;
+				isInterstitial = true;
 				// Interstitial count is saved and mapped to a retention event below.
 				Singleton<LocalUser>.Instance.CntAdInterstitial += 1;
 
@@ -333,7 +333,7 @@ public class AdManager : MonoBehaviour
 				_adResume.Show();
 
 				adbrix = "AD_banner_full1";
-				stuffOK = true;
+				isInterstitial = true;
 				Singleton<LocalUser>.Instance.CntAdInterstitial += 1;
 
 				break;
@@ -355,7 +355,7 @@ public class AdManager : MonoBehaviour
 				break;
 		}
 
-		if (stuffOK)
+		if (isInterstitial)
 		{
 			Singleton<LocalUser>.Instance.SaveAnalysis();
 

@@ -11,7 +11,7 @@ public class ControlManager : MonoBehaviour
 	
 	public static GameObject _broadcast;
 
-	private TweenPosition _trBroadCast;
+	private TweenPosition _tpBroadcast;
 
 
 	/// <summary>
@@ -22,7 +22,7 @@ public class ControlManager : MonoBehaviour
 		_UIRoot = GameObject.Find("UI Root");
 
 		_broadcast = GameObject.Find ("Broadcast");
-		_trBroadCast 
+		_tpBroadcast 
 			= _broadcast.GetComponentInChildren<TweenPosition>();
 		_broadcast.SetActive(false);
 	}
@@ -43,8 +43,8 @@ public class ControlManager : MonoBehaviour
 		localize.key = string.Empty;
 		localize.value = msg;
 		
-		_trBroadCast.ResetToBeginning();
-		_trBroadCast.PlayForward();
+		_tpBroadcast.ResetToBeginning();
+		_tpBroadcast.PlayForward();
 		
 		// A newer message drops the older one's timer, so each shows for its full time.
 		CancelInvoke ("TimerBroadcast");

@@ -27,7 +27,7 @@ public class GetMedal : MonoBehaviour {
 
 	/// <summary>
 	/// Spreads totalCnt medals symmetrically: the first half go left, the rest right, and outer
-	/// ones sit lower. Example: totalCnt 4 gives half 2, eventLocalX 0.14/1.5≈0.093, so index 0
+	/// ones sit lower. Example: totalCnt 4 gives half 2, evenLocalX 0.14/1.5≈0.093, so index 0
 	/// lands at x -0.14, y 0.
 	/// </summary>
 	public void Init(int index, int totalCnt, Vector3 genPos, int tokenVal) {
@@ -37,7 +37,7 @@ public class GetMedal : MonoBehaviour {
 		_srcPos = genPos;
 
 		bool isEven = (totalCnt%2).Equals(0);
-		float eventLocalX = 0f;
+		float evenLocalX = 0f;
 		int half = (totalCnt>>1);
 		if(!isEven) {
 			half++;
@@ -45,7 +45,7 @@ public class GetMedal : MonoBehaviour {
 		else {
 			// With an even count no medal sits in the centre, so the innermost pair keeps this
 			// minimum horizontal offset.
-			eventLocalX = popLocalX/(half-1+0.5f);
+			evenLocalX = popLocalX/(half-1+0.5f);
 		}
 		int localIndex = index;
 		if(index>=half) {
@@ -56,10 +56,10 @@ public class GetMedal : MonoBehaviour {
 		}
 		float localX;
 		if( half>1 ) {
-			localX = ( popLocalX - eventLocalX )*(half-1-localIndex)/(half-1) + eventLocalX;
+			localX = ( popLocalX - evenLocalX )*(half-1-localIndex)/(half-1) + evenLocalX;
 		}
 		else {
-			localX = eventLocalX;
+			localX = evenLocalX;
 		}
 		float localY = 0f;
 		if( half>1 ) {

@@ -111,9 +111,9 @@ public class Hero : Unit {
 	public void InitHero(GameObject objHero, bool isKeepAni=false) {
 		_range = 1.1f;
 
-		float _aps = GameStruct.HeroUpgradeData.GetAPS(_heroData.Rank);
+		float aps = GameStruct.HeroUpgradeData.GetAPS(_heroData.Rank);
 		// Seconds between shots; a rank returning 0 APS would make this infinite.
-		_timerFire = 1f/_aps;
+		_timerFire = 1f/aps;
 
 		if(_heroData.Type.Equals(GameCommon.eHeroType.aforce)) {
 			switch(_heroData.Rank) {

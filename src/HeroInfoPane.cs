@@ -7,8 +7,8 @@ using System;
 /// </summary>
 public class HeroInfoPane : UIPopup
 {
-	UILabel _honor1;
-	UILabel _honor2;
+	UILabel _honorVal;
+	UILabel _honorEffectVal;
 	UILabel _damageBonus;
 	UILabel _costUpgradeHonor;
 	UIButton _btnUpgradeHonor;
@@ -67,8 +67,8 @@ public class HeroInfoPane : UIPopup
 
 		
 		//명예	
-		_honor1 = transform.Find("Honor").transform.Find("Val").gameObject.GetComponent<UILabel>();
-		_honor2 = transform.Find("HonorEffect").transform.Find("Honor").gameObject.GetComponentInChildren<UILabel>();
+		_honorVal = transform.Find("Honor").transform.Find("Val").gameObject.GetComponent<UILabel>();
+		_honorEffectVal = transform.Find("HonorEffect").transform.Find("Honor").gameObject.GetComponentInChildren<UILabel>();
 		_damageBonus = transform.Find("HonorEffect").transform.Find("Damage").gameObject.GetComponentInChildren<UILabel>();
 		
 		_costUpgradeHonor = transform.Find("BtnUpgradeHonor").gameObject.GetComponentInChildren<UILabel>();
@@ -121,27 +121,27 @@ public class HeroInfoPane : UIPopup
 	}
 
 	void RefreshHonor(GameStruct.HeroData pData) {
-		int medalGap = GameStruct.HeroUpgradeData.GetUpgradeCostHonor(pData.Honor);
+		int medalCost = GameStruct.HeroUpgradeData.GetUpgradeCostHonor(pData.Honor);
 		
 		bool canUpgrade = true;
 		UIButtonColor.State state = UIButtonColor.State.Normal;
 		// Button is disabled when the honor cost exceeds the player's medals; both state and
 		// isEnabled are set so look and input agree.
-		if(medalGap > LocalUser.Instance.Medal) {
+		if(medalCost > LocalUser.Instance.Medal) {
 			state = UIButtonColor.State.Disabled;
 			canUpgrade = false;
 		}
 		
-		_honor1.text = pData.Honor.ToString();
+		_honorVal.text = pData.Honor.ToString();
 		
 		_btnUpgradeHonor.SetState(state, true);
 		_btnUpgradeHonor.isEnabled = canUpgrade;
 		
-		_costUpgradeHonor.text = GameCommon.Make3DigitNumber(medalGap);
+		_costUpgradeHonor.text = GameCommon.Make3DigitNumber(medalCost);
 	}
 	
 	void RefreshHonorEffect(GameStruct.HeroData pData) {
-		_honor2.text = pData.Honor.ToString();
+		_honorEffectVal.text = pData.Honor.ToString();
 		
 		// Each honor level adds 10%; honor 3 shows "+30%".
 		int percent = (int)(0.1f*pData.Honor*100);

@@ -88,8 +88,8 @@ public class HudWave : MonoBehaviour
         {
             // A fresh System.Random per call is seeded from the clock; Next(0, 10) gives 0 to 9,
             // so the keys run bossName0 to bossName9.
-            System.Random randomJob = new System.Random();
-            int num = randomJob.Next(0, 10);
+            System.Random rnd = new System.Random();
+            int num = rnd.Next(0, 10);
 
             string bossNameKey = "bossName" + num.ToString();
 
@@ -126,11 +126,11 @@ public class HudWave : MonoBehaviour
         float cntKill = PlayManager._cntKill;
         float cntkillForClear = PlayManager._killForClear;
         // Casting after subtracting truncates any fraction toward zero.
-        int remainLiveMinion = (int)(cntkillForClear - cntKill);
+        int remainLiveEnemy = (int)(cntkillForClear - cntKill);
 
         string preStr;
 
-        if (remainLiveMinion < 1)
+        if (remainLiveEnemy < 1)
         {
             if (PlayManager._bossAlive)
                 preStr = Localization.Get("hudWaveGaugeClearBoss");
@@ -139,7 +139,7 @@ public class HudWave : MonoBehaviour
         }
         else
         {
-            preStr = Localization.Get("hudWaveGaugePre") + " " + string.Format("{0:d}", remainLiveMinion) + Localization.Get("hudWaveGaugePost");
+            preStr = Localization.Get("hudWaveGaugePre") + " " + string.Format("{0:d}", remainLiveEnemy) + Localization.Get("hudWaveGaugePost");
         }
 
         _trProgress.GetComponentInChildren<UILocalize>().value = preStr;

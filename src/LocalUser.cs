@@ -72,15 +72,15 @@ public class LocalUser : Singleton<LocalUser>
 
         // 깜박이는 것을 방지하기 위해 각 스크립트의 적용여부가 나타나는 시기를 조정한다. !중요
         bool isTop = false;
-        GameObject o = GameObject.Find("UIAdController");
+        GameObject objAdCtrl = GameObject.Find("UIAdController");
         // The ad bar is anchored to the bottom, the gameplay managers to the top.
-        Login.GetScreenOffset(o, isTop);
+        Login.ApplyScreenOffset(objAdCtrl, isTop);
 
         isTop = true;
-        Login.GetScreenOffset(gPlayMgr, isTop);
-        Login.GetScreenOffset(gControlMgr, isTop);
-        Login.GetScreenOffset(gParticleCtrl, isTop);
-        Login.GetScreenOffset(gHudCtrl, isTop);
+        Login.ApplyScreenOffset(gPlayMgr, isTop);
+        Login.ApplyScreenOffset(gControlMgr, isTop);
+        Login.ApplyScreenOffset(gParticleCtrl, isTop);
+        Login.ApplyScreenOffset(gHudCtrl, isTop);
 
         // The particle templates and HUD objects must exist before HudWave and the hero and play
         // managers initialise against them.

@@ -12,14 +12,14 @@ public class Login : MonoBehaviour
         gSoundMgr = GameObject.Find("SoundManager").GetComponent<SoundManager>();
         gGPGSMgr = GameObject.Find("GPGSManager").GetComponent<GPGSManager>();
 
-        GetScreenOffset(gLoginManager, true);
+        ApplyScreenOffset(gLoginManager, true);
     }
 
     /// <summary>
     /// Shifts an object for screens whose aspect differs from 720x1280, e.g. 1080x1920 gives ratio
     /// 1 and an offset of 0; top objects move down by the offset, bottom ones up by twice it.
     /// </summary>
-    public static void GetScreenOffset(GameObject target, bool isTop)
+    public static void ApplyScreenOffset(GameObject target, bool isTop)
     {
         Vector3 objectPosition;
         float screenWidth = Screen.width;
@@ -41,8 +41,8 @@ public class Login : MonoBehaviour
         target.transform.localPosition = objectPosition;
     }
 
-    public static void GetScreenOffset(Component target, bool isTop)
+    public static void ApplyScreenOffset(Component target, bool isTop)
     {
-        GetScreenOffset(target.gameObject, isTop);
+        ApplyScreenOffset(target.gameObject, isTop);
     }
 }

@@ -21,9 +21,9 @@ public class LoginManager : MonoBehaviour
         _bg = GameObject.Find("Bg").GetComponent<UISprite>();
 
         // Repositioned while still active, since StepLogo hides them just after.
-        Login.GetScreenOffset(_objLoginGoogle, false);
-        Login.GetScreenOffset(_objLoginApple, false);
-        Login.GetScreenOffset(_objLoginGuest, false);
+        Login.ApplyScreenOffset(_objLoginGoogle, false);
+        Login.ApplyScreenOffset(_objLoginApple, false);
+        Login.ApplyScreenOffset(_objLoginGuest, false);
 
         StepLogo();
     }

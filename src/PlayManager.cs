@@ -46,7 +46,7 @@ public class PlayManager : MonoBehaviour
     private const int _laneCnt = 6;
 
     private float _timerGenEnemy = 2.0f;
-    private float _elapsedTimeGenEnemey;
+    private float _elapsedTimeGenEnemy;
 
     /// <summary>
     /// Counts time since the current wave started. OnEnterPlay reads it to pick the next wave's
@@ -177,9 +177,9 @@ public class PlayManager : MonoBehaviour
         // This only drops the references. The enemy objects themselves are left in the scene.
         _enemy.Clear();
 
-        string strWaveNext;
-        string strWaveCur;
-        HudWave.Refresh(false, out strWaveNext, out strWaveCur);
+        string waveName;
+        string waveNameKey;
+        HudWave.Refresh(false, out waveName, out waveNameKey);
 
         _elapsedWaveTime = 0.0f;
         // A failed boss retries as a normal wave on the same _wave, without going through
@@ -195,8 +195,8 @@ public class PlayManager : MonoBehaviour
 
         for (int cnt = 0; cnt < _wallCnt; ++cnt)
         {
-            SkeletonAnimation neatSkeleton = _walls[cnt].GetComponent<SkeletonAnimation>();
-            neatSkeleton.state.SetAnimation(0, "die", false).timeScale = 1f;
+            SkeletonAnimation wallSkeleton = _walls[cnt].GetComponent<SkeletonAnimation>();
+            wallSkeleton.state.SetAnimation(0, "die", false).timeScale = 1f;
         }
         Invoke("EnterNextHeroMove", 0.5f);
     }
@@ -254,8 +254,8 @@ public class PlayManager : MonoBehaviour
 
         for (int cnt = 0; cnt < _wallCnt; ++cnt)
         {
-            SkeletonAnimation neatSkeleton = _walls[cnt].GetComponent<SkeletonAnimation>();
-            neatSkeleton.state.SetAnimation(0, "rd", false).timeScale = 1f;
+            SkeletonAnimation wallSkeleton = _walls[cnt].GetComponent<SkeletonAnimation>();
+            wallSkeleton.state.SetAnimation(0, "rd", false).timeScale = 1f;
         }
 
         for (GameCommon.eHero eachHero = GameCommon.eHero.aforce; eachHero < (GameCommon.eHero)Singleton<LocalUser>.Instance.Heroes.Count; ++eachHero)
@@ -523,10 +523,10 @@ public class PlayManager : MonoBehaviour
 
         _enemy.Clear();
 
-        string strWaveNext;
-        string strWaveCur;
-        HudWave.Refresh(false, out strWaveNext, out strWaveCur);
-        HudSign.Refresh(false, strWaveNext);
+        string waveName;
+        string waveNameKey;
+        HudWave.Refresh(false, out waveName, out waveNameKey);
+        HudSign.Refresh(false, waveName);
 
         // cause the part where gen enemy occur
         if (_wave > 1)
@@ -586,10 +586,10 @@ public class PlayManager : MonoBehaviour
         {
             if (_bossStage)
             {
-                string strWaveNext;
-                string strWaveCur;
-                HudWave.Refresh(true, out strWaveNext, out strWaveCur);
-                HudSign.Refresh(true, strWaveNext);
+                string waveName;
+                string waveNameKey;
+                HudWave.Refresh(true, out waveName, out waveNameKey);
+                HudSign.Refresh(true, waveName);
             
                 _state = eState.invoke;
                 Invoke("EnterBoss", 1.0f);
@@ -787,11 +787,11 @@ public class PlayManager : MonoBehaviour
 
         // The accumulator is not reset between waves, so leftover time carries into the next
         // wave's first spawn.
-        _elapsedTimeGenEnemey += _fsmTime;
-        if (_elapsedTimeGenEnemey > _timerGenEnemy)
+        _elapsedTimeGenEnemy += _fsmTime;
+        if (_elapsedTimeGenEnemy > _timerGenEnemy)
         {
             GenEnemy();
-            _elapsedTimeGenEnemey = 0.0f;
+            _elapsedTimeGenEnemy = 0.0f;
 
             _cntGenEnemy++;
         }

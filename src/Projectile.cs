@@ -171,8 +171,8 @@ public class Projectile : MonoBehaviour
         obj.transform.position = this.transform.position;
         obj.SetActive(true);
 
-        HudDamageVal listener = obj.GetComponent<HudDamageVal>();
-        listener.Play(_damage);
+        HudDamageVal damageVal = obj.GetComponent<HudDamageVal>();
+        damageVal.Play(_damage);
 
         LocalUser.gSoundMgr.PlaySfx(_hitSfx);
 

@@ -49,7 +49,7 @@ public class SoundManager : MonoBehaviour {
 	private AudioClip[] _sfx;
 	private AudioSource _audioSrc;
 	private const float _baseSfxScale = 4f;
-	private const float _loudSfxSfx = 2f;
+	private const float _goldSfxScale = 2f;
 	
 	private const float _bgmVolume = 1f;
 	
@@ -119,7 +119,7 @@ public class SoundManager : MonoBehaviour {
 			return;
 		} else {
 			// Volume scale for PlayOneShot is 2 for gold and 4 for every other effect.
-			float reqSfxScale = idx.Equals(eSfx.gold)?_loudSfxSfx:_baseSfxScale;
+			float reqSfxScale = idx.Equals(eSfx.gold)?_goldSfxScale:_baseSfxScale;
 			
 			_audioSrc.PlayOneShot(_sfx[(int)idx], reqSfxScale);
 		}

@@ -690,8 +690,8 @@ public class UIMenuController : UIPopup
 		string shareTitle 	= Localization.Get("shareTitle");
 		string shareUrl 	= Localization.Get("shareURL");
 
-		GeneralShare me = new GeneralShare();
-		me.shareText(shareTitle,shareUrl);
+		GeneralShare share = new GeneralShare();
+		share.shareText(shareTitle,shareUrl);
 		
 		//Analysis
 		++Singleton<LocalUser>.Instance.CntShare;
