@@ -108,20 +108,20 @@ public class ControlManager : MonoBehaviour
 			switch(child.name)
 			{
 				case "Cash":
-					_cellToken[0] = child.GetComponentInChildren<UILabel>();
+					_cellToken[(int)GameCommon.eToken.cash] = child.GetComponentInChildren<UILabel>();
 					break;
 				case "Medal":
-					_cellToken[1] = child.GetComponentInChildren<UILabel>();
+					_cellToken[(int)GameCommon.eToken.medal] = child.GetComponentInChildren<UILabel>();
 					break;
 				case "Gold":
-					_cellToken[2] = child.GetComponentInChildren<UILabel>();
+					_cellToken[(int)GameCommon.eToken.gold] = child.GetComponentInChildren<UILabel>();
 					break;
 			}
 		}
 		
-		_objBuff = new GameObject[1];
+		_objBuff = new GameObject[(int)GameCommon.eBuff.cnt];
 		// Only the medal buff has an indicator, and a "MedalBuff" child of "Token" must exist.
-		_objBuff[0] = goToken.transform.Find("MedalBuff").gameObject;
+		_objBuff[(int)GameCommon.eBuff.medalBuff] = goToken.transform.Find("MedalBuff").gameObject;
 	}
 
 	/// <summary>
@@ -132,25 +132,25 @@ public class ControlManager : MonoBehaviour
 	/// </remarks>
 	private void RefreshTokens()
 	{
-		_cellToken[0].text = 
+		_cellToken[(int)GameCommon.eToken.cash].text = 
 			string.Format("{0:d}",
 			              Singleton<LocalUser>.Instance.Cash);
-		_cellToken[1].text = 
+		_cellToken[(int)GameCommon.eToken.medal].text = 
 				GameCommon.Make3DigitNumber(Singleton<LocalUser>.Instance.Medal);
-		_cellToken[2].text = 
+		_cellToken[(int)GameCommon.eToken.gold].text = 
 				GameCommon.Make3DigitNumber(Singleton<LocalUser>.Instance.Gold);
 
 		// Shown with one decimal, e.g. 1.5 gives "1.5X"; zero or less hides it.
 		if (PlayManager._medalBuff > 0f)
 		{
-			_objBuff[0].SetActive(true);
-			_objBuff[0].GetComponentInChildren<UILabel>().text 
+			_objBuff[(int)GameCommon.eBuff.medalBuff].SetActive(true);
+			_objBuff[(int)GameCommon.eBuff.medalBuff].GetComponentInChildren<UILabel>().text 
 				= string.Format("{0:f1}", 
 						PlayManager._medalBuff) + "X";
 		}
 		else
 		{
-			_objBuff[0].SetActive(false);
+			_objBuff[(int)GameCommon.eBuff.medalBuff].SetActive(false);
 		}
 	}
 }

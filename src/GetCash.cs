@@ -107,7 +107,7 @@ public class GetCash : MonoBehaviour
                 LocalUser.gHeroCtrl.OnIncreasedCash();
             }
             // only play
-            ControlManager._cellToken[0].GetComponentInParent<TokenCash>().RcvToken();
+            ControlManager._cellToken[(int)GameCommon.eToken.cash].GetComponentInParent<TokenCash>().RcvToken();
             LocalUser.gControlMgr.OnChangedToken(GameCommon.eToken.cash);
         }
 

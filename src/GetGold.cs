@@ -107,9 +107,7 @@ public class GetGold : MonoBehaviour
     void OnEnterCollect()
     {
         if (_goldVal > 0) {
-            // Cell 2 is the value of eToken.gold, as the cash pickup uses 0 for cash. Keep them in
-            // step if the enum order changes.
-            ControlManager._cellToken[2].GetComponentInParent<TokenGold>().RcvToken();
+            ControlManager._cellToken[(int)GameCommon.eToken.gold].GetComponentInParent<TokenGold>().RcvToken();
             Singleton<LocalUser>.Instance.Gold += _goldVal;
             LocalUser.gControlMgr.OnChangedToken(GameCommon.eToken.gold);
             LocalUser.gSoundMgr.PlaySfx(SoundManager.eSfx.gold);

@@ -34,7 +34,7 @@ public class HeroInfoPane : UIPopup
 		string rankDamagePath = "RankDamage";
 		string rankAPSPath = "RankAPS";
 		// 권한별 추가데미지와 APS 세팅
-		for(int i=0 ; i<4 ; ++i ) {
+		for(int i=0 ; i<(int)GameCommon.eHeroRank.cnt ; ++i ) {
 			string rankPath = "UIHeroInfo"+i;
 			GameObject rankObj = transform.Find(rankPath).gameObject;
 			
@@ -45,16 +45,16 @@ public class HeroInfoPane : UIPopup
 			float rankAPS = GameStruct.HeroUpgradeData.GetAPS((GameCommon.eHeroRank)i);
 			switch((GameCommon.eHeroRank)i) {
 			case GameCommon.eHeroRank.d:
-				rankBonusDamage = 0f;
+				rankBonusDamage = GameStruct.HeroUpgradeData._add_percent_damage_rank_d;
 				break;
 			case GameCommon.eHeroRank.c:
-				rankBonusDamage = 0.2f;
+				rankBonusDamage = GameStruct.HeroUpgradeData._add_percent_damage_rank_c;
 				break;
 			case GameCommon.eHeroRank.b:
-				rankBonusDamage = 0.5f;
+				rankBonusDamage = GameStruct.HeroUpgradeData._add_percent_damage_rank_b;
 				break;
 			case GameCommon.eHeroRank.a:
-				rankBonusDamage = 1.0f;
+				rankBonusDamage = GameStruct.HeroUpgradeData._add_percent_damage_rank_a;
 				break;
 			default:
 				break;
@@ -102,7 +102,7 @@ public class HeroInfoPane : UIPopup
 
 		_illust.spriteName = portraitName;
 		// Rank icon names are the hero's prefix plus the row index, for example icon_minion_2.
-		for(int i=0 ; i<4 ; ++i ) {
+		for(int i=0 ; i<(int)GameCommon.eHeroRank.cnt ; ++i ) {
 			string rankPath = "UIHeroInfo"+i;
 			GameObject rankObj = transform.Find(rankPath).gameObject;
 			
@@ -144,7 +144,7 @@ public class HeroInfoPane : UIPopup
 		_honorEffectVal.text = pData.Honor.ToString();
 		
 		// Each honor level adds 10%; honor 3 shows "+30%".
-		int percent = (int)(0.1f*pData.Honor*100);
+		int percent = (int)(GameStruct.HeroUpgradeData._add_percent_damage*pData.Honor*100);
 		_damageBonus.text = "+"+percent.ToString()+"%";
 	}	
 	

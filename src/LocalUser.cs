@@ -233,13 +233,13 @@ public class LocalUser : Singleton<LocalUser>
         switch (Application.systemLanguage)
         {
             case SystemLanguage.English:
-                _language = 0;
+                _language = (int)GameCommon.eLanguage.english;
                 break;
             case SystemLanguage.Korean:
-                _language = 1;
+                _language = (int)GameCommon.eLanguage.korean;
                 break;
             default:
-                _language = 0;
+                _language = (int)GameCommon.eLanguage.english;
                 break;
         }
 
@@ -281,13 +281,13 @@ public class LocalUser : Singleton<LocalUser>
             switch (str)
             {
                 case "English":
-                    _language = 0;
+                    _language = (int)GameCommon.eLanguage.english;
                     break;
                 case "Korean":
-                    _language = 1;
+                    _language = (int)GameCommon.eLanguage.korean;
                     break;
                 default:
-                    _language = 0;
+                    _language = (int)GameCommon.eLanguage.english;
                     break;
             }
         }
@@ -322,7 +322,7 @@ public class LocalUser : Singleton<LocalUser>
         _heroes.Add((GameCommon.eHero)hero.Index, hero);
 
         // Heroes 1 to 4 load only if a Rank key was saved, i.e. once unlocked.
-        for (int i = 1; i < 5; i++)
+        for (int i = 1; i < (int)GameCommon.eHero.cnt; i++)
         {
             if (PlayerPrefs.HasKey("Rank" + i.ToString()))
             {
@@ -354,10 +354,10 @@ public class LocalUser : Singleton<LocalUser>
         
         switch (_language)
         {
-            case 0:
+            case (int)GameCommon.eLanguage.english:
                 language = "English";
                 break;
-            case 1:
+            case (int)GameCommon.eLanguage.korean:
                 language = "Korean";
                 break;
             default:
@@ -471,10 +471,10 @@ public class LocalUser : Singleton<LocalUser>
     {
         switch (Instance.Language)
         {
-            case 0:
+            case (int)GameCommon.eLanguage.english:
                 Localization.language = "English";
                 break;
-            case 1:
+            case (int)GameCommon.eLanguage.korean:
                 Localization.language = "Korean";
                 break;
             default:

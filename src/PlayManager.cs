@@ -300,9 +300,9 @@ public class PlayManager : MonoBehaviour
         // The cap stops the wave at 900. From then on maxWaveAchieved is true, and every further
         // play tick stays on wave 900.
         _wave += 1; // pre process wave count (gen enemy requies this)
-        if (_wave > 900)
+        if (_wave > GameCommon.MAX_WAVE)
         {
-            _wave = 900;
+            _wave = GameCommon.MAX_WAVE;
             maxWaveAchieved = true;
         }
 
@@ -453,7 +453,7 @@ public class PlayManager : MonoBehaviour
                     quest = "Stage870";
                     break;
                 // Clearing wave 900 comes back capped at 900 with maxWaveAchieved set.
-                case 900:
+                case GameCommon.MAX_WAVE:
                     if (maxWaveAchieved == true)
                     {
                         quest = "Stage900";
@@ -498,9 +498,9 @@ public class PlayManager : MonoBehaviour
 
 
 
-        // Enemy types rotate every wave, since (_wave - 1) % 4 gives 0 to 3. This assumes
+        // Enemy types rotate every wave, since (_wave - 1) % cnt gives 0 to 3. This assumes
         // eEnemyType values 0 to 3 are ant, mantis, dungster and beetler in some order.
-        _enemyType = (GameCommon.eEnemyType)((_wave - 1) % 4);
+        _enemyType = (GameCommon.eEnemyType)((_wave - 1) % (int)GameCommon.eEnemyType.cnt);
 
         // 30 wave cash get
         int cash;
@@ -838,8 +838,8 @@ public class PlayManager : MonoBehaviour
 
 
 
-        // Enemy variants come from Next(0, 6), so eEnemyVar needs at least six values.
-        GameCommon.eEnemyVar eVar = (GameCommon.eEnemyVar)rnd.Next(0, 6);
+        // Enemy variants are drawn from every eEnemyVar value below cnt, var0 included.
+        GameCommon.eEnemyVar eVar = (GameCommon.eEnemyVar)rnd.Next(0, (int)GameCommon.eEnemyVar.cnt);
 
         int gold;
         int cash;
@@ -883,7 +883,7 @@ public class PlayManager : MonoBehaviour
         int idx = rnd.Next(0, _lane.Length);
         gob.transform.position = _lane[idx];
 
-        GameCommon.eEnemyVar eVar = (GameCommon.eEnemyVar)rnd.Next(0, 6);
+        GameCommon.eEnemyVar eVar = (GameCommon.eEnemyVar)rnd.Next(0, (int)GameCommon.eEnemyVar.cnt);
 
         int gold;
         int cash;
@@ -980,9 +980,9 @@ public class PlayManager : MonoBehaviour
                     return;
                 }
 
-                if (_wave % 30 == 0)
+                if (_wave % GameCommon.WAVE_PER_GATE == 0)
                 {
-                    token = 2;
+                    token = GameCommon.ADVENTURE_REWARD_CASH;
                     _lastCashRewardWave = _wave;
                 }
                 break;

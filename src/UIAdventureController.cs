@@ -75,7 +75,7 @@ public class UIAdventureController : UIPopup {
 	{
 		// Reset is allowed while a medal reward is pending, or once wave 30 is reached.
 		_btnReset.isEnabled = (PlayManager._rewardMedal>0)?true:false;
-		if(PlayManager._wave>=_cellCnt){
+		if(PlayManager._wave>=GameCommon.WAVE_PER_GATE){
 			_btnReset.isEnabled = true;
 		}
 		
@@ -100,7 +100,7 @@ public class UIAdventureController : UIPopup {
 			_cellClear[i].SetActive(true);
 			
 			// Milestones are 30 apart: 30, 60, and so on up to 900.
-			int waveNum = (i+1)*_cellCnt;
+			int waveNum = (i+1)*GameCommon.WAVE_PER_GATE;
 			// Full alpha only for milestones reached in the current run. The others stay at 0.3.
 			bool isEndStage = (PlayManager._wave>=waveNum)?true:false;
 			bool isBase = (i%2).Equals(0)?true:false;
@@ -128,7 +128,7 @@ public class UIAdventureController : UIPopup {
 			
 			strWave = "Check";
 			GameObject goCheck = _cellClear[i].transform.Find(strWave).gameObject;
-			int checkWave = (i+1)*_cellCnt;
+			int checkWave = (i+1)*GameCommon.WAVE_PER_GATE;
 			// Check shows if either the best wave reached (one past MaxWave, the best cleared) or
 			// the current wave has reached the milestone.
 			if(checkWave>Singleton<LocalUser>.Instance.MaxWave + 1 && checkWave>PlayManager._wave){
@@ -144,7 +144,7 @@ public class UIAdventureController : UIPopup {
 			GameObject goCash = _cellClear[i].transform.Find(strWave).gameObject;
 			UILabel lbCash = goCash.GetComponent<UILabel>();
 			// Every cell shows the same "+2" cash.
-			lbCash.text = "+"+string.Format("{0:d}", 2);
+			lbCash.text = "+"+string.Format("{0:d}", GameCommon.ADVENTURE_REWARD_CASH);
 				
 			strWave = "MedalBuff";
 			GameObject goBuff = _cellClear[i].transform.Find(strWave).gameObject;
